@@ -47,6 +47,14 @@ namespace dalrotix
         AddbkOutlook impOutlook = null;
         private System.Drawing.Bitmap _cardBmp;
 
+		public AddrkControl(bool isDemo)
+		{
+			InitializeComponent();
+			_isDemo = isDemo;
+			_contactCards = new ArrayList();
+			_cardBmp = new Bitmap(typeof(AddrkControl), "card.bmp");
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing ) { if (components != null) components.Dispose(); }
@@ -643,7 +651,7 @@ namespace dalrotix
 					{
 						richTextBox1.SelectionFont = rFont;
 						richTextBox1.AppendText("\t");
-                        if (tel.LocationType != zalrador.vcard.TEL_Definition.LocationTypeEnum.NOT_SET)
+                        if (tel.LocationType != 0)
 						    richTextBox1.AppendText(tel.LocationType.ToString() + " "); 
 
 						// Add Telephone Type...

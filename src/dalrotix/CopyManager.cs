@@ -1,4 +1,5 @@
 using zalrador.itunesdb;
+using zalrador.Utilities;
 using System;
 using System.Collections;
 using System.Threading;

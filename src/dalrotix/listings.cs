@@ -162,6 +162,106 @@ namespace dalrotix
 		private CopyList copy_copylist;
 		private CopyList transfer_copylist;
 
+		public listings()
+		{
+			InitializeComponent();
+
+			optForm = new COptions();
+			optForm.OnDriveChanged += new DriveSettingChangedEvent(optForm_OnDriveChanged);
+			m_destPath = optForm.SavePath;
+
+			qtplayer = new QTWrapper();
+			qtplayer.OnTrackCompleteEvent += new EventHandler(qtplayer_OnTrackCompleteEvent);
+			qtplayer.OnPlayListCompleteEvent += new EventHandler(qtplayer_OnPlayListCompleteEvent);
+
+			// The search bar shares the artist and album panel; DisplaySearchBar shows it there.
+			_searchBar = new SearchBar();
+			_searchBar.Dock = DockStyle.Fill;
+			_searchBar.Visible = false;
+			_searchBar.OnSearchCriteriaChanged += new SearchCriteriaChanged(_searchBar_OnSearchCriteriaChanged);
+			panelArtistAndAlbum.Controls.Add(_searchBar);
+
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(listings));
+			play = (Bitmap)resources.GetObject("play");
+			play_hover = (Bitmap)resources.GetObject("play_hover");
+			pause = (Bitmap)resources.GetObject("pause");
+			pause_hover = (Bitmap)resources.GetObject("pause_hover");
+			copy = (Bitmap)resources.GetObject("copy");
+			copy_hover = (Bitmap)resources.GetObject("copy_hover");
+			next = (Bitmap)resources.GetObject("next");
+			next_hover = (Bitmap)resources.GetObject("next_hover");
+			options = (Bitmap)resources.GetObject("options");
+			options_hover = (Bitmap)resources.GetObject("options_hover");
+			copy_cancel = (Bitmap)resources.GetObject("copy_cancel");
+			copy_cancel_hover = (Bitmap)resources.GetObject("copy_cancel_hover");
+			search = (Bitmap)resources.GetObject("search");
+			search_hover = (Bitmap)resources.GetObject("search_hover");
+			help = (Bitmap)resources.GetObject("help");
+			help_hover = (Bitmap)resources.GetObject("help_hover");
+			itunes = (Bitmap)resources.GetObject("itunes");
+			itunes_hover = (Bitmap)resources.GetObject("itunes_hover");
+			itunes_cancel = (Bitmap)resources.GetObject("itunes_cancel");
+			itunes_cancel_hover = (Bitmap)resources.GetObject("itunes_cancel_hover");
+			note = (Bitmap)resources.GetObject("note");
+			note_hover = (Bitmap)resources.GetObject("note_hover");
+			button_blanker = (Bitmap)resources.GetObject("button_blanker");
+			button_blanker_small = (Bitmap)resources.GetObject("button_blanker_small");
+			contacts = (Bitmap)resources.GetObject("contacts");
+			contacts_hover = (Bitmap)resources.GetObject("contacts_hover");
+			back = (Bitmap)resources.GetObject("back");
+			back_hover = (Bitmap)resources.GetObject("back_hover");
+
+			m_selectedSongs = new Queue();
+			_songsToList = new ArrayList();
+			_allPlaylists = new ArrayList();
+			copy_copylist = new CopyList();
+			transfer_copylist = new CopyList();
+			// The iTunes button shows until startiTunes finds iTunes missing.
+			_isItunesInstalled = true;
+
+			// No key file is a first run: a new key file starts the trial.
+			Protect protect = new Protect();
+			protect.KeyName = "dtxcal.dat";
+			protect.Key = "dT4x9Lr2";
+			protect.IV = "q7Tz3mK1";
+			protect.Allowance = 30;
+			ProtectionStatus status = protect.CheckProtection();
+			if (status == ProtectionStatus.ErrorFindingKey)
+			{
+				protect.MakeNewKeyFile();
+				status = protect.CheckProtection();
+			}
+
+			switch (status)
+			{
+				case ProtectionStatus.Licenced:
+					_isDemo = false;
+					labelDemo.Visible = false;
+					break;
+				case ProtectionStatus.TrialPeriodRunning:
+					_isDemo = true;
+					labelDemo.Visible = true;
+					_tracksCopied = Protect.GetCountValue();
+					COPY_LIMIT = 50;
+					break;
+				case ProtectionStatus.TrialExpired:
+					MessageBox.Show("The trial period of dalroTix has ended.\r\nPlease purchase the full version to go on using dalroTix.", "Trial Ended", MessageBoxButtons.OK, MessageBoxIcon.Information);
+					Environment.Exit(0);
+					break;
+				case ProtectionStatus.EMailBlackList:
+					MessageBox.Show("This licence of dalroTix has been withdrawn.", "Licence Withdrawn", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					Environment.Exit(0);
+					break;
+				default:
+					MessageBox.Show("dalroTix could not read its licence.", "Licence Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					Environment.Exit(0);
+					break;
+			}
+
+			// The designer leaves the timer off; its first tick is the first scan for the iPod.
+			timerStartUp.Enabled = true;
+		}
+
 
 		private void timerStartUp_Tick(object sender, System.EventArgs e)
 		{
@@ -2047,7 +2147,7 @@ namespace dalrotix
 						sw.Write("Saving as playlist. \r\n");
 					sw.Write(_copyErrorLog);
 					sw.Close();
-					System.Windows.Forms.MessageBox.Show("There were errors copying some of your songs.\r\n Please see the file named dalrotixlog.txt which has been written to your Desktop for further information.","Error Copying Some Songs",MessageBoxButtons.OK,MessageBoxIcon.Information);
+					System.Windows.Forms.MessageBox.Show("There were errors copying some of your songs.\r\n Please see the file named iPodCopylog.txt which has been written to your Desktop for further information.","Error Copying Some Songs",MessageBoxButtons.OK,MessageBoxIcon.Information);
 				}
 				catch (Exception e)
 				{

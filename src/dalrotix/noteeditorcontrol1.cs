@@ -47,6 +47,12 @@ namespace dalrotix
 		NotesOutlook _impOutlook;
 
 		#region Control Functions
+		public noteeditorcontrol1(string podDrive)
+		{
+			_podDrive = podDrive;
+			noteEditorInit();
+		}
+
 		/// <summary>
 		/// NoteEditor Initialiser
 		/// </summary>
