@@ -28,13 +28,29 @@ namespace dalrotix
 		/// </summary>
 		private bool _COMEnabled;
 		/// <summary>
-		/// Starts false and nothing shown sets it true, so every public operation returns early
-		/// until it does.
+		/// Set by the constructor once the application is created; every public operation returns
+		/// early while it is false.
 		/// </summary>
 		private bool _itunesInstalled = false;
 		private ArrayList _transferDataArrayList;
 		private iTunesLib.IITUserPlaylist _userPlaylist;
 		public bool CancelTransfer;
+
+		public iTunesWrapper()
+		{
+			// Where the application cannot be created, iTunes is not installed.
+			try
+			{
+				_itunesApp = new iTunesLib.iTunesAppClass();
+				_itunesApp.OnCOMCallsDisabledEvent += new iTunesLib.COMCallsDisabledEventHandler(_itunesApp_OnCOMCallsDisabledEvent);
+				_itunesApp.OnCOMCallsEnabledEvent += new iTunesLib.COMCallsEnabledEventHandler(_itunesApp_OnCOMCallsEnabledEvent);
+				_itunesInstalled = true;
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("iTunes not found: " + e.Message);
+			}
+		}
 
 		public bool IsiTunesInstalled
 		{
