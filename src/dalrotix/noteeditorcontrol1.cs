@@ -403,7 +403,7 @@ namespace dalrotix
 
 			foreach (string note in _notes)
 			{
-				string noteName = note.Replace(_notesRoot + "\\","");
+				string noteName = Path.GetFileName(note);
 				ListViewItem newItem = new ListViewItem(noteName);
 				newItem.ImageIndex = 0;
 				listViewNotes.Items.Add(newItem);
