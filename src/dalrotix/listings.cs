@@ -3396,7 +3396,7 @@ namespace dalrotix
 			if (iPodDrive != "NOTFOUND")
 			{
 				_contactsControl = new AddrkControl(_isDemo);
-				_contactsControl.Populate(iPodDrive + "\\Contacts");
+				_contactsControl.Populate(iPodDrive + "Contacts");
 				_contactsControl.Location = new Point(0,panelControls.Bottom);
 				_contactsControl.Size = new Size(ClientRectangle.Width, ClientSize.Height - panelControls.Height);
 				_contactsControl.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
