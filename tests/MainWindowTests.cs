@@ -222,7 +222,9 @@ namespace dalrotix.Tests
 				SelectRows(playlists, "Road Trip");
 				Click(form, "listViewPlaylists_Click");
 				CopyAndWait(form);
-				Assert.Equal(new string[] { "01 Open Road.mp3", "02 Metro.mp3", "03 Low Tide.mp3", "04 Night Bus.mp3" }, Array.ConvertAll(Directory.GetFiles(music + "/Road Trip"), Path.GetFileName));
+				string[] copied = Array.ConvertAll(Directory.GetFiles(music + "/Road Trip"), Path.GetFileName);
+				Array.Sort(copied);
+				Assert.Equal(new string[] { "01 Open Road.mp3", "02 Metro.mp3", "03 Low Tide.mp3", "04 Night Bus.mp3" }, copied);
 				Assert.Equal(7, Protect.GetCountValue());
 			}
 			finally
