@@ -128,6 +128,7 @@ namespace dalrotix.Tests
 				ListView songs = Get<ListView>(form, "listViewSongs");
 				Click(form, "menuItemTime_Click");
 				Assert.Equal(-1, (int)Call(form, "GetColumnIndex", "Time"));
+				Assert.Equal("The Quiet Ones", Row(songs, "Low Tide").SubItems[(int)Call(form, "GetColumnIndex", "Artist")].Text);
 				Click(form, "menuItemTime_Click");
 				Assert.Equal(1, (int)Call(form, "GetColumnIndex", "Time"));
 				Assert.Equal("0:04", Row(songs, "Low Tide").SubItems[1].Text);

@@ -1651,13 +1651,13 @@ namespace dalrotix
 
 				contextMenuListHeaders.MenuItems[0].Checked = false;
 				listViewSongs.Columns.RemoveAt(col);
+				UpdateSongList();
 			}
 			else
 			{
 				contextMenuListHeaders.MenuItems[0].Checked = true;
-				// A column added back goes in at index 1, and the rows are rebuilt because
-				// existing rows hold no text for the new column. Removing a column needs no
-				// rebuild.
+				// A column added back goes in at index 1. The rows are rebuilt either way, because
+				// each row's texts are placed by column position.
 				listViewSongs.Columns.Insert(1, "Track #", 65, HorizontalAlignment.Left);
 				UpdateSongList();
 			}
@@ -1674,6 +1674,7 @@ namespace dalrotix
 
 				contextMenuListHeaders.MenuItems[1].Checked = false;
 				listViewSongs.Columns.RemoveAt(col);
+				UpdateSongList();
 			}
 			else
 			{
@@ -1694,6 +1695,7 @@ namespace dalrotix
 
 				contextMenuListHeaders.MenuItems[2].Checked = false;
 				listViewSongs.Columns.RemoveAt(col);
+				UpdateSongList();
 			
 			}
 			else
@@ -1714,7 +1716,8 @@ namespace dalrotix
 					return;
 
 				contextMenuListHeaders.MenuItems[3].Checked = false;
-				listViewSongs.Columns.RemoveAt(col);			
+				listViewSongs.Columns.RemoveAt(col);
+				UpdateSongList();
 			}
 			else
 			{
@@ -1734,7 +1737,8 @@ namespace dalrotix
 					return;
 
 				contextMenuListHeaders.MenuItems[5].Checked = false;
-				listViewSongs.Columns.RemoveAt(col);			
+				listViewSongs.Columns.RemoveAt(col);
+				UpdateSongList();
 			}
 			else
 			{
@@ -1754,7 +1758,8 @@ namespace dalrotix
 					return;
 
 				contextMenuListHeaders.MenuItems[6].Checked = false;
-				listViewSongs.Columns.RemoveAt(col);			
+				listViewSongs.Columns.RemoveAt(col);
+				UpdateSongList();
 			}
 			else
 			{
@@ -1775,6 +1780,7 @@ namespace dalrotix
 
 				contextMenuListHeaders.MenuItems[4].Checked = false;
 				listViewSongs.Columns.RemoveAt(col);
+				UpdateSongList();
 			
 			}
 			else
