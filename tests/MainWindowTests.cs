@@ -275,10 +275,16 @@ namespace dalrotix.Tests
 
 				SelectRows(songs);
 				Click(form, "pictureBox1_Click");
-				Assert.True(Get<bool>(form, "_isCopying"));
+				Assert.True(WaitFor(delegate
+				{
+					Call(form, "timerNextCopyListCheck_Tick", form, EventArgs.Empty);
+					return Directory.GetFiles(Get<string>(form, "m_destPath"), "*", SearchOption.AllDirectories).Length > 0;
+				}, 5));
 				Click(form, "pictureBox1_Click");
 				Assert.False(Get<bool>(form, "_isCopying"));
 				Assert.Equal("Copy Cancelled", Get<Label>(form, "labelStatus").Text);
+				System.Threading.Thread.Sleep(2000);
+				Assert.InRange(Directory.GetFiles(Get<string>(form, "m_destPath"), "*", SearchOption.AllDirectories).Length, 1, 3);
 			}
 			finally
 			{

@@ -1989,7 +1989,7 @@ namespace dalrotix
 			{
 				// The cancel path. The progress panel is shared with the iTunes transfer, so it
 				// stays visible while a transfer is still running.
-				if (_copyThread != null && _copyThread.ThreadState==ThreadState.Running)
+				if (_copyThread != null && (_copyThread.ThreadState==ThreadState.Running || _copyThread.ThreadState==ThreadState.WaitSleepJoin))
 					_copyThread.Abort();
 
 				_isCopying = false;
