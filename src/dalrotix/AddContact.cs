@@ -537,15 +537,16 @@ namespace dalrotix
 			card.N.GivenName = textBoxGivenName.Text.Trim();
 			card.N.FamilyName = textBoxFamilyName.Text.Trim();
 			card.FN = (card.N.GivenName + " " + card.N.FamilyName).Trim();
-			card.TITLE = textBoxTitle.Text;
-			card.URL = textBoxWeb.Text;
-			card.NOTE = textBoxNote.Text;
+			card.TITLE = textBoxTitle.Text == "" ? null : textBoxTitle.Text;
+			card.URL = textBoxWeb.Text == "" ? null : textBoxWeb.Text;
+			card.NOTE = textBoxNote.Text == "" ? null : textBoxNote.Text;
 			// The revision is the time of this save.
 			card.REV = null;
 
-			if (card.ORG == null || card.ORG.Length == 0)
+			if ((card.ORG == null || card.ORG.Length == 0) && textBoxOrganisation.Text != "")
 				card.ORG = Array.CreateInstance(typeof(string), 1);
-			card.ORG.SetValue(textBoxOrganisation.Text, 0);
+			if (card.ORG != null && card.ORG.Length > 0)
+				card.ORG.SetValue(textBoxOrganisation.Text, 0);
 
 			card.EMAIL = card.EMAIL == null ? new ArrayList() : new ArrayList(card.EMAIL);
 			EMAIL_Definition email = new EMAIL_Definition();
