@@ -1716,7 +1716,7 @@ namespace dalrotix
 					return;
 
 				contextMenuListHeaders.MenuItems[3].Checked = false;
-				listViewSongs.Columns.RemoveAt(col);
+				listViewSongs.Columns.RemoveAt(col);			
 				UpdateSongList();
 			}
 			else
@@ -1737,7 +1737,7 @@ namespace dalrotix
 					return;
 
 				contextMenuListHeaders.MenuItems[5].Checked = false;
-				listViewSongs.Columns.RemoveAt(col);
+				listViewSongs.Columns.RemoveAt(col);			
 				UpdateSongList();
 			}
 			else
@@ -1758,7 +1758,7 @@ namespace dalrotix
 					return;
 
 				contextMenuListHeaders.MenuItems[6].Checked = false;
-				listViewSongs.Columns.RemoveAt(col);
+				listViewSongs.Columns.RemoveAt(col);			
 				UpdateSongList();
 			}
 			else
