@@ -235,7 +235,7 @@ namespace dalrotix.Tests
 		}
 
 		[Fact]
-		public void TheTrialRefusesACopyPastItsLimit()
+		public void TheTrialAndTheFreeSpaceRefuseACopy()
 		{
 			listings form = Start();
 			try
@@ -249,6 +249,11 @@ namespace dalrotix.Tests
 
 				Set(form, "_tracksCopied", 42L);
 				CopyAndWait(form);
+				Assert.Equal(50L, Get<long>(form, "_tracksCopied"));
+
+				Set(form, "_selectedTotalSize", ulong.MaxValue);
+				Click(form, "pictureBox1_Click");
+				Assert.Equal("Insufficient Disk Space To Copy Selection.", Get<Label>(form, "labelStatus").Text);
 				Assert.Equal(50L, Get<long>(form, "_tracksCopied"));
 			}
 			finally
