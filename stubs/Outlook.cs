@@ -147,6 +147,8 @@ namespace Outlook
 
 		internal void Load(string file)
 		{
+			// A file written by hand may give no EntryID: the file's name is the one Save gives it.
+			EntryID = Path.GetFileNameWithoutExtension(file);
 			foreach (string line in File.ReadAllLines(file))
 			{
 				int equals = line.IndexOf('=');
@@ -201,11 +203,11 @@ namespace Outlook
 
 		/// <summary>
 		/// As in Outlook, setting the full name fills the first and last names: the last word is
-		/// the last name.
+		/// the last name. Where no full name is set, it is the first and last names joined.
 		/// </summary>
 		public string FullName
 		{
-			get { return _fullName; }
+			get { return _fullName != null ? _fullName : (FirstName + " " + LastName).Trim(); }
 			set
 			{
 				_fullName = value;
