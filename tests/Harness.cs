@@ -33,13 +33,15 @@ namespace dalrotix.Tests
 		}
 
 		/// <summary>
-		/// A fresh sample iPod, no Play Counts, default options, a trial with no songs copied,
-		/// and the stand-ins' stores in folders of their own.
+		/// A fresh sample iPod, no Play Counts, default options, no key file and no songs copied (so
+		/// the window begins a new trial, as a first run does), and the stand-ins' stores in folders
+		/// of their own.
 		/// </summary>
 		public static void FreshIPod()
 		{
 			stubs.iPodImage.WriteSample("/");
 			File.Delete("/iPod_Control/iTunes/Play Counts");
+			File.Delete("/dtxcal.dat");
 			if (Directory.Exists("/Notes"))
 				Directory.Delete("/Notes", true);
 			if (Directory.Exists("/Contacts"))
