@@ -61,7 +61,8 @@ namespace dalrotix.Tests
 
 				Click(contacts, "menuItemEdit_Click");
 				Assert.Equal("Engineer", Get<TextBox>(pane, "textBoxTitle").Text);
-				FillAndOk(pane, "Jane", "Smith", "Director");
+				FillAndOk(pane, "Janet", "Smith", "Director");
+				Assert.Equal("Smith, Janet", list.SelectedItems[0].Text);
 				Assert.Single(Cards());
 				Assert.Equal("Director", Card(Cards()[0]).TITLE);
 				Assert.Equal(card.UID, Card(Cards()[0]).UID);
@@ -129,6 +130,12 @@ namespace dalrotix.Tests
 				DialogAnswer = DialogResult.OK;
 				Click(contacts, "menuItemExport_Click");
 				Assert.Equal("Brown", Card(export + "/Brown, Tom.vcf").N.FamilyName);
+
+				File.WriteAllText(folder + "/band.vcf", "BEGIN:VCARD\r\nN:AC/DC;Band\r\nEND:VCARD\r\n");
+				data = new DataObject(DataFormats.FileDrop, new string[] { folder + "/band.vcf" });
+				Call(contacts, "listViewContacts_DragDrop", contacts, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+				Click(contacts, "menuItemExport_Click");
+				Assert.Equal("AC/DC", Card(export + "/AC_DC, Band.vcf").N.FamilyName);
 			}
 			finally
 			{

@@ -19,7 +19,8 @@ namespace dalrotix.Tests
 			string folder = Temp("vcf");
 			File.WriteAllText(folder + "/two.vcf",
 				"BEGIN:VCARD\r\nN:Doe;John;;Dr;\r\nTEL;TYPE=work,fax:123\r\nADR;TYPE=home:;;1 High St;Leeds;;LS1;UK\r\nORG:Acme;Sales\r\nNOTE:first=\r\n line\r\nREV:2026-01-02 03:04:05\r\nEND:VCARD\r\n" +
-				"BEGIN:VCARD\r\nN:Roe;Jane\r\nEMAIL;TYPE=internet,pref:jane@example.org\r\nEND:VCARD\r\n");
+				"BEGIN:VCARD\r\nN:Roe;Jane\r\nEMAIL;TYPE=internet,pref:jane@example.org\r\nEMAIL;TYPE=pref;TYPE=internet:roe@example.org\r\n" +
+				"TITLE:Head of\r\n  Sales\r\nNOTE:call after six; or at noon\r\nEND:VCARD\r\n");
 			Queue cards = vCard.ReadVCF(folder + "/two.vcf");
 			Assert.Equal(2, cards.Count);
 			vCardContent john = (vCardContent)cards.Dequeue();
@@ -38,7 +39,20 @@ namespace dalrotix.Tests
 			Assert.Equal("123", ((TEL_Definition)back.TEL[0]).TelephoneNumber);
 			Assert.Equal(LOCATION.home, ((ADR_Definition)back.ADR[0]).LocationType);
 			Assert.Equal(john.REV, back.REV);
-			Assert.True(((EMAIL_Definition)((vCardContent)cards.Dequeue()).EMAIL[0]).IsPref);
+			Assert.Equal(new string[] { "Acme", "Sales" }, (string[])back.ORG);
+			vCardContent jane = (vCardContent)cards.Dequeue();
+			Assert.True(((EMAIL_Definition)jane.EMAIL[0]).IsPref);
+			Assert.True(((EMAIL_Definition)jane.EMAIL[1]).IsPref);
+			Assert.Equal("Head of Sales", jane.TITLE);
+			Assert.Equal("call after six; or at noon", jane.NOTE);
+
+			// Names are equal by family and given name, in collections as with ==.
+			N_Definition doctor = john.N;
+			doctor.AdditionalNames = "Q";
+			Assert.True(doctor.Equals(john.N));
+			Hashtable byName = new Hashtable();
+			byName[john.N] = john;
+			Assert.True(byName.ContainsKey(doctor));
 			Assert.Null(vCard.ReadVCF(folder + "/missing.vcf"));
 		}
 
@@ -78,6 +92,24 @@ namespace dalrotix.Tests
 			Assert.Equal(2u, PlayCounts.GetPlayCountDelta(5));
 			Assert.Equal(5, iTunesDB.GetPlayCountTotal(5));
 			Assert.Equal(60u, iTunesDB.GetTrackRating("The Quiet Ones", "Harbour Lights", "Low Tide"));
+
+			// A file whose entries are 28 bytes is written back with 28-byte entries.
+			byte[] file = new byte[96 + 10 * 28];
+			System.Text.Encoding.ASCII.GetBytes("mhdp").CopyTo(file, 0);
+			BitConverter.GetBytes(96u).CopyTo(file, 4);
+			BitConverter.GetBytes(28u).CopyTo(file, 8);
+			BitConverter.GetBytes(10u).CopyTo(file, 12);
+			file[96 + 12] = 60;
+			File.WriteAllBytes("/iPod_Control/iTunes/Play Counts", file);
+			new iTunesDB();
+			iTunesDB.InitialiseClass();
+			PlayCounts.SetSongRating(1, 40);
+			PlayCounts.WritePlayCountFile();
+			Assert.Equal(96 + 10 * 28, new FileInfo("/iPod_Control/iTunes/Play Counts").Length);
+			new iTunesDB();
+			iTunesDB.InitialiseClass();
+			Assert.Equal(60u, PlayCounts.GetRating(0));
+			Assert.Equal(40u, PlayCounts.GetRating(1));
 		}
 
 		[Fact]
@@ -97,6 +129,11 @@ namespace dalrotix.Tests
 			Assert.Equal(2, iTunesDB.Search("episode", true).Count);
 			Assert.Equal(0, iTunesDB.Search("tech talk", true).Count);
 			Assert.Equal(2, iTunesDB.Search("tech talk", false).Count);
+
+			// A playlist entry whose song is not in the database is left out.
+			stubs.iPodImage.Write("/", new stubs.iPodTrack[] { new stubs.iPodTrack("Solo", "Ann Lee", "Alone", 1, 1, 3) }, new stubs.iPodPlaylist[] { new stubs.iPodPlaylist("Mixed", 0, 4) });
+			Assert.True(iTunesDB.ReScan());
+			Assert.Single(iTunesDB.ListTracksWithDetail("Mixed"));
 			Assert.False(iTunesDB.iTunesLockPresent);
 		}
 
@@ -112,10 +149,32 @@ namespace dalrotix.Tests
 				File.Delete("/iPod_Control/iTunes/iTunesLock");
 				Assert.True(iTunesDB.ReScan());
 				Assert.Equal(3, iTunesDB.ListArtists().Count);
+
+				// A read that fails, and whose retry finds iTunes writing, is not taken as read.
+				byte[] database = File.ReadAllBytes("/iPod_Control/iTunes/iTunesDB");
+				File.WriteAllBytes("/iPod_Control/iTunes/iTunesDB", new byte[300]);
+				System.Threading.Thread writer = new System.Threading.Thread(delegate ()
+				{
+					System.Threading.Thread.Sleep(300);
+					File.WriteAllText("/iPod_Control/iTunes/iTunesLock", "");
+				});
+				writer.Start();
+				Assert.False(iTunesDB.ReScan());
+				File.Delete("/iPod_Control/iTunes/iTunesLock");
+				File.WriteAllBytes("/iPod_Control/iTunes/iTunesDB", database);
+				Assert.Equal(3, iTunesDB.ListArtists().Count);
+
+				// With no iPod, a playlist lists no songs.
+				Directory.Move("/iPod_Control", "/iPod_Control.away");
+				iTunesDB.iPodDrive = null;
+				Assert.False(iTunesDB.ReScan());
+				Assert.Empty(iTunesDB.ListTracksWithDetail("Road Trip"));
 			}
 			finally
 			{
 				File.Delete("/iPod_Control/iTunes/iTunesLock");
+				if (Directory.Exists("/iPod_Control.away"))
+					Directory.Move("/iPod_Control.away", "/iPod_Control");
 			}
 		}
 
@@ -204,6 +263,15 @@ namespace dalrotix.Tests
 			Assert.True(new OLContacts().GetContactDetails(new Queue(new string[] { id, "00" }), ref picked));
 			Assert.Single(picked);
 			Assert.Equal("Mayor", ((vCardContent)picked.Dequeue()).TITLE);
+
+			// A contact made before any read leaves the others in Outlook to be read too.
+			OLContacts fresh = new OLContacts();
+			vCardContent ann = new vCardContent();
+			ann.FN = "Ann Lee";
+			fresh.CreateNewOutlookContact(ref ann);
+			Queue summaries = new Queue();
+			Assert.True(fresh.GetContactSummaries(ref summaries));
+			Assert.Equal(2, summaries.Count);
 		}
 	}
 }

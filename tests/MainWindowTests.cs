@@ -203,6 +203,7 @@ namespace dalrotix.Tests
 		public void CopyMakesArtistAlbumAndPlaylistFoldersAndSkipsExistingFiles()
 		{
 			listings form = Start();
+			Control.CheckForIllegalCrossThreadCalls = true;
 			try
 			{
 				string music = Get<string>(form, "m_destPath");
@@ -230,6 +231,7 @@ namespace dalrotix.Tests
 			}
 			finally
 			{
+				Control.CheckForIllegalCrossThreadCalls = false;
 				Stop(form);
 			}
 		}
@@ -302,6 +304,7 @@ namespace dalrotix.Tests
 		public void APlayedSongCountsInPlayCountsAndPauseHoldsItsTime()
 		{
 			listings form = Start();
+			Control.CheckForIllegalCrossThreadCalls = true;
 			try
 			{
 				ListView songs = Get<ListView>(form, "listViewSongs");
@@ -327,6 +330,7 @@ namespace dalrotix.Tests
 			}
 			finally
 			{
+				Control.CheckForIllegalCrossThreadCalls = false;
 				Stop(form);
 			}
 		}
@@ -381,10 +385,14 @@ namespace dalrotix.Tests
 				Assert.False(reread.PrefixTrackNamesWithTrackNumber);
 				Assert.Equal(40, reread.Volume);
 
+				Click(form, "pictureBoxNotes_Click");
+				File.WriteAllText("/Notes/Elsewhere", "");
 				Get<ListBox>(form, "listBox1").Items.Clear();
 				options.iPodDrive = "/";
 				Assert.Equal("All (3 Artists)", Get<ListBox>(form, "listBox1").Items[0]);
 				Assert.Equal("/", new COptions().iPodDrive);
+				Click(form, "pictureBoxNotes_Click");
+				Assert.NotNull(Row(Get<ListView>(Get<noteeditorcontrol1>(form, "_noteEditorControl"), "listViewNotes"), "Elsewhere"));
 			}
 			finally
 			{

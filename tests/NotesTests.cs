@@ -19,12 +19,13 @@ namespace dalrotix.Tests
 		}
 
 		/// <summary>
-		/// Types a name into the list's open label edit and ends it, as Enter does.
+		/// Types a name over the list's open label edit and ends it, as Enter does.
 		/// </summary>
 		private static void TypeName(noteeditorcontrol1 editor, string name)
 		{
 			ListView notes = Get<ListView>(editor, "listViewNotes");
 			object itemControl = Get<object>(notes, "item_control");
+			Get<TextBox>(itemControl, "edit_text_box").Text = "";
 			Get<TextBox>(itemControl, "edit_text_box").Text = name;
 			Call(itemControl, "EndEdit", Get<ListViewItem>(itemControl, "edit_item"));
 			Pump();
@@ -48,17 +49,27 @@ namespace dalrotix.Tests
 				Assert.True(File.Exists("/Notes/Shopping"));
 
 				SelectRows(notes, "Shopping");
+				File.WriteAllText("/Notes/Shopping.BACKUP", "left by a failed save");
 				Get<TextBox>(editor, "textBoxNote").Text = "milk, bread";
 				Assert.True(Get<Button>(editor, "buttonSave").Enabled);
 				Click(editor, "buttonSave_Click");
 				Assert.Equal("milk, bread", File.ReadAllText("/Notes/Shopping"));
+				Assert.False(File.Exists("/Notes/Shopping.BACKUP"));
+
+				File.Delete("/Notes/Shopping");
+				Get<TextBox>(editor, "textBoxNote").Text = "milk, bread, eggs";
+				Click(editor, "buttonSave_Click");
+				Assert.Equal("milk, bread, eggs", File.ReadAllText("/Notes/Shopping"));
 
 				Click(editor, "listViewNotes_DoubleClick");
 				TypeName(editor, "Groceries");
-				Assert.Equal("milk, bread", File.ReadAllText("/Notes/Groceries"));
+				Assert.Equal("milk, bread, eggs", File.ReadAllText("/Notes/Groceries"));
 				Assert.False(File.Exists("/Notes/Shopping"));
+				Click(editor, "listViewNotes_DoubleClick");
+				TypeName(editor, "Groceries");
 
 				AddNote(editor, "Ideas");
+				Assert.True(File.Exists("/Notes/Ideas"));
 				Call(editor, "LoadNotesList");
 				SelectRows(notes, "Groceries", "Ideas");
 				DialogAnswer = DialogResult.Yes;
@@ -93,6 +104,14 @@ namespace dalrotix.Tests
 				string[] files = Directory.GetFiles("/Notes");
 				Array.Sort(files);
 				Assert.Equal(new string[] { "/Notes/First", "/Notes/Second" }, files);
+
+				Assert.True(WaitFor(delegate { return Row(Get<ListView>(editor, "listViewNotes"), "First") != null; }, 5));
+				TypeName(editor, "First");
+				AddNote(editor, "Second");
+				Assert.Equal(2, DialogsSeen.FindAll(delegate (string title) { return title == "Rename Error.."; }).Count);
+				Get<TextBox>(editor, "textBoxNote").Text = "typed";
+				Click(editor, "buttonSave_Click");
+				Assert.Equal("", File.ReadAllText("/Notes/Second"));
 			}
 			finally
 			{

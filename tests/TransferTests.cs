@@ -23,6 +23,7 @@ namespace dalrotix.Tests
 		public void SongsAndPlaylistsGoToTheITunesLibraryWithRatingAndPlayCount()
 		{
 			listings form = Start();
+			Control.CheckForIllegalCrossThreadCalls = true;
 			try
 			{
 				ListView songs = Get<ListView>(form, "listViewSongs");
@@ -44,6 +45,7 @@ namespace dalrotix.Tests
 			}
 			finally
 			{
+				Control.CheckForIllegalCrossThreadCalls = false;
 				Stop(form);
 			}
 		}

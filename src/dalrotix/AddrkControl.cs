@@ -387,6 +387,7 @@ namespace dalrotix
 			// An empty or missing path leaves the list and vcfFolder unchanged.
 			if(vcFolderPath == null || vcFolderPath == "")
 			{
+				Cursor = Cursors.Default;
 				return;
 			}
 
@@ -399,6 +400,7 @@ namespace dalrotix
 				catch(Exception)
 				{
 					// If the folder cannot be created, the existing list is kept.
+					Cursor = Cursors.Default;
 					return;
 				}
 			}
@@ -803,12 +805,16 @@ namespace dalrotix
 			if(folderBrowserDialogvCard.ShowDialog() == DialogResult.OK)
 			{
 				string saveFile;
+				string cardName;
 				foreach(ListViewItem i in listViewContacts.SelectedItems)
 				{
-					// The file is named after the list text, for example "Smith, John.vcf". If
-					// that name is taken, the current tick count is added before the extension so
-					// no existing file is overwritten.
-					saveFile = folderBrowserDialogvCard.SelectedPath + "\\" + i.Text;
+					// The file is named after the list text, for example "Smith, John.vcf", with
+					// characters a file name may not hold made '_'. If that name is taken, the
+					// current tick count is added before the extension so no existing file is
+					// overwritten.
+					cardName = i.Text;
+					zalrador.Utilities.Utilities.RemoveIllegalChars(ref cardName);
+					saveFile = folderBrowserDialogvCard.SelectedPath + "\\" + cardName;
 					if(File.Exists(saveFile + ".vcf"))
 					{
 						DateTime nowTime = DateTime.Now;
@@ -839,6 +845,7 @@ namespace dalrotix
 			if(listViewContacts.SelectedItems.Count > 1) // Multiple selection
 			{
 				// set the menu items up for multiple selections...
+				menuItemExport.Enabled = true;
 				menuItemEdit.Enabled = false;
 				menuItemDeleteCard.Enabled = false;
     
@@ -989,6 +996,8 @@ namespace dalrotix
 					}
 					catch(Exception)
 					{
+						// The file stays, so its item stays listed and selected.
+						continue;
 					}
                     // Only the list item goes; the card stays in _contactCards so every other
                     // item's Tag index still points at its own card. The index is stepped back
@@ -1047,6 +1056,7 @@ namespace dalrotix
 				if(vcfSavePath == "")
 				{
 					Console.WriteLine("Edited save path is blank");
+					Cursor = Cursors.Default;
 					return;
 				}
 			}
@@ -1064,6 +1074,7 @@ namespace dalrotix
 			if(vCardExists && addContact != null && !addContact.IsEditing && !aceaIN.Overwrite) // If card already exists...
 			{
                 MessageBox.Show("A contact by this name already exists.\r\nThis contact will not be added to your iPod.", "Contact Already Exists", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button2);
+                Cursor = Cursors.Default;
                 return;
 			}
 
@@ -1102,6 +1113,8 @@ namespace dalrotix
 				// the editor was opened from.
 				idx = (int)listViewContacts.SelectedItems[0].Tag;
 				_contactCards[idx] = newvCard;
+				listViewContacts.SelectedItems[0].Text = GetCardName(ref newvCard);
+				ColoriseList();
 				listViewContacts_SelectedIndexChanged(this, new System.EventArgs());
 			}
 			else if(aceaIN.Overwrite)
@@ -1109,7 +1122,7 @@ namespace dalrotix
 				// find the 'parent' contact to repeated card and update...
 				i = 0;
 				// When overwriting, the first card in _contactCards with the same UID is replaced,
-				// and the list item's text is not updated.
+				// and so is the text of the list item that shows it.
 				foreach(zalrador.vcard.vCardContent currentvCard in _contactCards)
 				{
 					if(currentvCard.UID == newvCard.UID)
@@ -1119,6 +1132,14 @@ namespace dalrotix
 					}
 					i++;
 				}
+				foreach(ListViewItem lvi in listViewContacts.Items)
+				{
+					if((int)lvi.Tag == i)
+					{
+						lvi.Text = GetCardName(ref newvCard);
+					}
+				}
+				ColoriseList();
 			
 			}
 			if(listViewContacts.SelectedItems.Count == 0)

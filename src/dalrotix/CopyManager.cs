@@ -175,7 +175,7 @@ namespace dalrotix
                     path = iTunesDB.GetTrackPath(artist, album, track);
 
                     //attempt to remap the ipod drive of all tracks if stored drive letter isn't accurate.
-                    if (!File.Exists(path) && !pathRemapped)
+                    if (path != "NOTFOUND" && !File.Exists(path) && !pathRemapped)
                     {
                         string driveLetter = iTunesDB.GetiPodDrive().Replace("\\","").Replace(":","");
                         

@@ -110,9 +110,9 @@ namespace dalrotix
    Graphics g = e.Graphics;
    g.DrawRectangle(Pens.Black,0,0,this.Width-1,this.Height-1);
 
-   // The progress image is drawn only while the thumb's left edge is past 2 and below
-   // MaximumPosition.
-   if ((buttonSlider.Left>2) && (buttonSlider.Left<this.MaximumPosition))
+   // The progress image is drawn only while the thumb's left edge is past 2 and inside the
+   // control.
+   if ((buttonSlider.Left>2) && (buttonSlider.Left<this.Width))
    {
     g.DrawImage(_progressGraphic,1,1,buttonSlider.Left-1,this.Height-2);
    }
@@ -135,6 +135,8 @@ namespace dalrotix
    g.DrawString(text1,f,Brushes.Black, new RectangleF(this.Width/2,0,this.Width/2-3,this.Height-1),sf);
    sf.Alignment = StringAlignment.Near;
    g.DrawString(Utilities.ConvertToTime((int)(_currentPos * 1.66)),f,Brushes.Black, new RectangleF(3,0,this.Width/2,this.Height-1),sf);
+   f.Dispose();
+   sf.Dispose();
   }
 
   #region Component Designer generated code
@@ -210,8 +212,8 @@ namespace dalrotix
     if (GetSliderLocation()<0) SetSliderLocation(0);
     if (GetSliderLocation()>this.Width) SetSliderLocation(this.Width);
     // Converts the thumb centre back to a position. _stepSize stays 0 until MaximumPosition is set
-    // above zero, so dragging before that divides by zero.
-    _currentPos = (int)(GetSliderLocation()/_stepSize);
+    // above zero, and until then the position stays 0.
+    _currentPos = _stepSize > 0 ? (int)(GetSliderLocation()/_stepSize) : 0;
     this.Refresh();
    }
   }

@@ -62,9 +62,9 @@ namespace dalrotix
     
 				_playCountEntries.Clear();
 
+				FileStream		fsIn	= null;
 				try
 				{
-					FileStream		fsIn;
 					BinaryReader	brIn;
 
 					fsIn	= new FileStream(_podPath, FileMode.Open, FileAccess.Read, FileShare.Read, 1000, true);
@@ -97,6 +97,8 @@ namespace dalrotix
 				}
 				catch(Exception)
 				{
+					if(fsIn != null)
+						fsIn.Close();
 					Console.WriteLine("Error loading Play Count file...falling back to blank entries");
 					InitiateBlank(ref mhltData);
 				}
@@ -173,9 +175,10 @@ namespace dalrotix
 			{
 				File.Copy(_podPath, _podPath.Replace("Play Counts", "_Play Counts"), true);
 			}
+			FileStream		fsOut	= null;
 			try
 			{
-				FileStream		fsOut	= new FileStream(_podPath, FileMode.Create, FileAccess.Write, FileShare.Read, 1000, true);
+				fsOut	= new FileStream(_podPath, FileMode.Create, FileAccess.Write, FileShare.Read, 1000, true);
 				BinaryWriter	bwOut	= new BinaryWriter(fsOut);
 				bwOut.Write('m');
 				bwOut.Write('h');
@@ -195,6 +198,10 @@ namespace dalrotix
 					bwOut.Write(ce.Unknown1);
 					bwOut.Write(ce.Rating);
 					bwOut.Write(ce.Unknown2);
+
+					// An entry longer than the 20 bytes above is padded to the entry size in the header.
+					for(int j=(int)(_entrySize-20)/4;j>0;j--)
+						bwOut.Write((int)0);
 				}
 			
 				bwOut.Close();
@@ -203,6 +210,13 @@ namespace dalrotix
 			catch(Exception )
 			{
 				Console.WriteLine("Exception writing Play Counts");
+				// The file is closed first, so the backup can be copied back over it.
+				try
+				{
+					if(fsOut != null)
+						fsOut.Close();
+				}
+				catch(Exception) { }
 				if(File.Exists(_podPath.Replace("Play Counts", "_Play Counts")))
 					File.Copy(_podPath.Replace("Play Counts", "_Play Counts"), _podPath, true);
 			}

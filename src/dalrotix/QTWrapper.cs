@@ -123,6 +123,9 @@ namespace dalrotix
 			_trackPauseTime=0;
 			_checkinterval = new System.Timers.Timer(250);
 			_checkinterval.Elapsed += new ElapsedEventHandler(checkinterval_Elapsed);
+			// The ticks run on this form's thread, as the queue and the player are used there.
+			this.CreateHandle();
+			_checkinterval.SynchronizingObject = this;
 		}
 
 		private void InitializeComponent() 

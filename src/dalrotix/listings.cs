@@ -2095,6 +2095,12 @@ namespace dalrotix
 		/// </summary>
 		private void ct_OnCopyTrackStart(object sender, CopyEventArgs cea)
 		{
+			// Raised on the copy thread; the controls are set on the window's own thread.
+			if (this.InvokeRequired)
+			{
+				this.BeginInvoke(new CopyTrackStartedEventHandler(ct_OnCopyTrackStart), new object[] { sender, cea });
+				return;
+			}
             progressBarCopy.Maximum = copy_copylist.TrackCount;
 			progressBarCopy.Minimum = 0;
             progressBarCopy.Value = copy_copylist.CurrentTrack;
@@ -2153,6 +2159,8 @@ namespace dalrotix
 						sw.Write("Saving as playlist. \r\n");
 					sw.Write(_copyErrorLog);
 					sw.Close();
+					// Written once; the next list of the job logs only its own errors.
+					_copyErrorLog = "";
 					System.Windows.Forms.MessageBox.Show("There were errors copying some of your songs.\r\n Please see the file named iPodCopylog.txt which has been written to your Desktop for further information.","Error Copying Some Songs",MessageBoxButtons.OK,MessageBoxIcon.Information);
 				}
 				catch (Exception e)
@@ -2209,6 +2217,7 @@ namespace dalrotix
 		{
 			pictureBoxOptions.Image = options_hover;
 			optForm.StartPosition = FormStartPosition.CenterScreen;
+			optForm.OnVolumeChanged -= new VolumeSettingChangedEvent(optForm_OnVolumeChanged);
 			optForm.OnVolumeChanged += new VolumeSettingChangedEvent(optForm_OnVolumeChanged);
             if (optForm.ShowDialog() == DialogResult.OK)
             {
@@ -2246,6 +2255,10 @@ namespace dalrotix
 					pictureBoxNotes.Image = note;
 					this.Cursor = Cursors.Default;
 				}
+				// Made again below on the new drive.
+				this.Controls.Remove(_noteEditorControl);
+				_noteEditorControl.Dispose();
+				_noteEditorControl = null;
 			}
 			if (_contactsControl!=null)
 			{
@@ -2259,6 +2272,9 @@ namespace dalrotix
 					pictureBoxContacts.Image = contacts;
 					this.Cursor = Cursors.Default;
 				}
+				this.Controls.Remove(_contactsControl);
+				_contactsControl.Dispose();
+				_contactsControl = null;
 			}
             labelBackToMusic.Visible = false;
             pictureBoxBackToMusic.Visible = false;
@@ -2816,7 +2832,7 @@ namespace dalrotix
 			}
 
 			// Dequeue on an empty Queue throws InvalidOperationException. It is caught here, and
-			// m_currentPlaying keeps its previous value.
+			// nothing is played.
 			try
 			{
 				m_currentPlaying = (SelectedSongItem)m_selectedSongs.Dequeue();
@@ -2824,6 +2840,8 @@ namespace dalrotix
 			catch (Exception e)
 			{
 				Console.Write("*** EXCEPTION ***\r\n"+e.ToString()+"\r\n");
+				pictureBoxPlayPause.Image = play;
+				return;
 			}
 							
 			m_playing = true;
@@ -3021,6 +3039,12 @@ namespace dalrotix
 
 		private void itapp_OnTrackAddStart(object sender, CopyEventArgs e)
 		{
+			// Raised on the transfer thread; the controls are set on the window's own thread.
+			if (this.InvokeRequired)
+			{
+				this.BeginInvoke(new TransferTrackCompleteEventHandler(itapp_OnTrackAddStart), new object[] { sender, e });
+				return;
+			}
             progressBarCopy.Maximum = transfer_copylist.TrackCount;
 			progressBarCopy.Minimum = 0;
             progressBarCopy.Value = transfer_copylist.CurrentTrack;
@@ -3082,6 +3106,7 @@ namespace dalrotix
 
 			if (listViewPlaylists.SelectedIndices.Contains(0))
 			{
+				_isPlaylist = false;
 				SearchControlVisible(true);
 				labelStatus.Text = "";
 
@@ -3095,9 +3120,6 @@ namespace dalrotix
 					DisplaySearchBar();
 					_searchBar_OnSearchCriteriaChanged(this, _searchBar.Criteria,  _searchBar.SearchSongNameOnly);
 				}
-
-				_isPlaylist = false;
-
 			}
 			else
 			{

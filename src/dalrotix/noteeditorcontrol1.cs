@@ -503,7 +503,11 @@ namespace dalrotix
 			}
 
 			if (this._labelEditTitleNew == this._labelEditTitleOriginal)
+			{
+				listViewNotes.LabelEdit = false;
+				this._isRenaming = false;
 				return;
+			}
 
 			// An empty name is refused by reopening the edit on the old name, so the list never
 			// shows an item with no file name.
@@ -545,6 +549,9 @@ namespace dalrotix
 					catch (Exception ex)
 					{
 						Console.WriteLine(ex.ToString());
+						this._noteSelected = this._labelEditTitleOriginal;
+						timerInvalidRenameCorrection.Enabled = true;
+						return;
 					}
 				}
 			}
@@ -555,6 +562,7 @@ namespace dalrotix
 				{
 					MessageBox.Show("A note by this name already exists.","Rename Error..",MessageBoxButtons.OK,MessageBoxIcon.Information);
 					timerInvalidRenameCorrection.Enabled = true;
+					return;
 				}
 				else //if it doesnt exist then go forth and create it
 				{		
@@ -748,8 +756,8 @@ namespace dalrotix
 			//if old name doesnt exist, ignore file contents and overwrite new with current text box text
 			if (File.Exists(this._notesRoot + "\\" + this._noteSelected))
 			{
-				//copy this file to working backup
-				File.Copy(this._notesRoot + "\\" + this._noteSelected,this._notesRoot + "\\" + this._noteSelected + ".BACKUP",false);
+				//copy this file to working backup, over one that an earlier failed save left
+				File.Copy(this._notesRoot + "\\" + this._noteSelected,this._notesRoot + "\\" + this._noteSelected + ".BACKUP",true);
 
 				try
 				{
@@ -771,11 +779,19 @@ namespace dalrotix
 						try
 						{
 							File.Copy(this._notesRoot + "\\" + this._noteSelected + ".BACKUP",this._notesRoot + "\\" + this._noteSelected, true);
+							File.Delete(this._notesRoot + "\\" + this._noteSelected + ".BACKUP");
 						}
 						catch (Exception) {	}
 					}
+
+					// Save stays enabled so the note can be saved again.
+					this.Cursor = Cursors.Default;
+					MessageBox.Show("The note could not be saved to your iPod.","Save Error..",MessageBoxButtons.OK,MessageBoxIcon.Error);
+					return;
 				}
 			}
+			else if (buttonSave.Enabled)
+				this.WriteNoteToFile(textBoxNote.Text,this._noteSelected);
 
 			this.Cursor = Cursors.Default;
 			buttonSave.Enabled = false;
@@ -795,9 +811,15 @@ namespace dalrotix
 			StreamWriter sw = File.CreateText(this._notesRoot + "\\" + noteTitle);
 			if (sw != null)
 			{
-				sw.Write(noteText);
-				sw.Flush();
-				sw.Close();
+				try
+				{
+					sw.Write(noteText);
+					sw.Flush();
+				}
+				finally
+				{
+					sw.Close();
+				}
 			}
 		}
 		#endregion

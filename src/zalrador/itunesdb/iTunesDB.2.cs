@@ -691,6 +691,7 @@ namespace zalrador.itunesdb
                         // With no items, the rest of the record is skipped: total length minus the
                         // name, minus the 76 + 72 bytes of header and first mhod already consumed.
                         br.ReadBytes(ToReadCount(br, ((long)tLen - nameLength) - 76 - 72));
+                        m_playLists.Add(playlist);
                     }
                     else
                     {
@@ -752,9 +753,12 @@ namespace zalrador.itunesdb
                                         // Update our local m_tunesDetail with the fact that this is a podcast
                                         // IsPodcast is a flag used to filter normal playlist artists, albums and songs
                                         int songIndex = GetSongIDIndex(songID);
-                                        s_mhltData trackData = (s_mhltData)m_tunesDetail[songIndex];
-                                        trackData.IsPodcast = true;
-                                        m_tunesDetail[songIndex] = trackData;
+                                        if (songIndex != -1)
+                                        {
+                                            s_mhltData trackData = (s_mhltData)m_tunesDetail[songIndex];
+                                            trackData.IsPodcast = true;
+                                            m_tunesDetail[songIndex] = trackData;
+                                        }
 
                                     }
                                 }
@@ -836,9 +840,8 @@ namespace zalrador.itunesdb
                     m_readDBRetryCount++;
                     System.Threading.Thread.Sleep(1000);
                     // Retries recursively after a one-second sleep, up to ten times over the
-                    // process lifetime. The recursive result is ignored; this frame returns
-                    // m_dbReadOK, which stays true unless a deeper attempt exhausted the retries.
-                    ReadiTunesDB();
+                    // process lifetime, and returns what the retry returns.
+                    return ReadiTunesDB();
                 }
                 else
                 {
@@ -852,7 +855,7 @@ namespace zalrador.itunesdb
                 if (fs != null) fs.Close();
             }
 
-            // Reached only from the catch path.
+            // Reached only from the catch path, once the retries are used up.
             return m_dbReadOK;
         }
         // Check a record length read from the file against the data left in the stream
@@ -1166,8 +1169,10 @@ namespace zalrador.itunesdb
 
             ArrayList retVal = new ArrayList();
 
-            // Throws if m_playLists is null, since there is no null guard here as in the other
-            // listers.
+            // Protection against an iTunesDB that can't be read
+            if (m_playLists == null)
+                return retVal;
+
             foreach (Playlist pl in m_playLists)
             {
                 if (pl.playlistName.Equals(playlist))
@@ -1176,8 +1181,7 @@ namespace zalrador.itunesdb
                     {
                         int index = GetSongIDIndex(songID);
 
-                        // GetSongIDIndex returns Count - 1 for an unknown ID, not -1 except on an
-                        // empty list, so this check does not filter missing IDs.
+                        // GetSongIDIndex returns -1 for an unknown ID, which is left out.
                         if (index != -1)
                         {
                             s_mhltData picked = (s_mhltData)m_tunesDetail[index];
@@ -1190,8 +1194,7 @@ namespace zalrador.itunesdb
             return retVal;
         }
         /// <summary>
-        /// Linear scan; returns the first match. When nothing matches, the returned value is Count
-        /// - 1.
+        /// Linear scan; returns the first match. When nothing matches, the returned value is -1.
         /// </summary>
         private static int GetSongIDIndex(uint songID)
         {
@@ -1205,7 +1208,7 @@ namespace zalrador.itunesdb
                 }
             }
 
-            return ctr;
+            return -1;
         }
         /// <summary>
         /// Returns the path of the first record matching all non-null filters; null filters act as
@@ -1266,8 +1269,7 @@ namespace zalrador.itunesdb
         /// </summary>
         public static void UpdateTemporaryRating(int index, int rating)
         {
-            // index == Count passes this test and then throws from the indexer.
-            if (index <= m_tunesDetail.Count)
+            if (index < m_tunesDetail.Count)
             {
                 s_mhltData trackData = (s_mhltData)m_tunesDetail[index];
                 trackData.rating = (uint)rating;
@@ -1278,7 +1280,7 @@ namespace zalrador.itunesdb
 
         public static int GetPlayCountTotal(int index)
         {
-            if (index <= m_tunesDetail.Count)
+            if (index < m_tunesDetail.Count)
             {
                 s_mhltData trackData = (s_mhltData)m_tunesDetail[index];
                 return trackData.playCount;
@@ -1291,7 +1293,7 @@ namespace zalrador.itunesdb
 
         public static void UpdateTemporaryPlayCount(int index)
         {
-            if (index <= m_tunesDetail.Count)
+            if (index < m_tunesDetail.Count)
             {
                 s_mhltData trackData = (s_mhltData)m_tunesDetail[index];
                 trackData.playCount = trackData.playCount + 1;
@@ -1372,9 +1374,8 @@ namespace zalrador.itunesdb
 
                 // iPhone stores data in reversed order
                 Byte[] result = this.ReadBytes(4);
-                // Each byte is formatted without zero padding, so bytes below 0x10 shift the
-                // digits, e.g. 01 00 gives "10" rather than "0100".
-                string hex = result[3].ToString("x") + result[2].ToString("x") + result[1].ToString("x") + result[0].ToString("x");
+                // Each byte is two hex digits, e.g. 01 00 gives "0100".
+                string hex = result[3].ToString("x2") + result[2].ToString("x2") + result[1].ToString("x2") + result[0].ToString("x2");
                 return Convert.ToUInt32(hex, 16);
             }
         }

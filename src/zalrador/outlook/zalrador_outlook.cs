@@ -169,6 +169,14 @@ namespace zalrador.outlook
         ///<returns>Returns he Contact Entry unique ID.</returns>
         public string CreateNewOutlookContact(ref vCardContent nc)
 		{
+            if (!OutlookContacted) return "";
+
+			// The cache is loaded first, so the contacts already in Outlook are in it too.
+			if (this._outlookContacts.Count == 0)
+			{
+				this.LoadContacts();
+			}
+
 			this._outlookContactsFolder = this._outlookNS.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderContacts);
 			Outlook.ContactItem ci = _outLookApp.CreateItem(Outlook.OlItemType.olContactItem) as Outlook.ContactItem;
 			if (ci != null)
@@ -176,13 +184,11 @@ namespace zalrador.outlook
 				this.PopulateContactItem(ref ci, ref nc);
 				ci.Save();
 
-				// LastModificationTime is left at its default here, so GetLastModifiedTime returns
-				// DateTime.MinValue for a newly created contact until UpdateOutlookContact
-				// refreshes the entry.
 				ContactStore contactData = new ContactStore();
 				contactData.ci = ci;
 				contactData.Fullname = ci.FullName;
 				contactData.EntryID = ci.EntryID; 
+				contactData.LastModificationTime = ci.LastModificationTime;
 				this._outlookContacts.Add(contactData);
 				// Re-sorting after the append keeps the list ordered by EntryID, which
 				// FindContactIndex's binary search depends on. Without it, a lookup for the new

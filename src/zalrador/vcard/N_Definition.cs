@@ -39,12 +39,15 @@ namespace zalrador.vcard
 		}
 		public override int GetHashCode()
 		{
-			return base.GetHashCode ();
+			return (FamilyName + ";" + GivenName).GetHashCode();
 		}
 
+		/// <summary>
+		/// The same comparison as ==, so collections agree with it.
+		/// </summary>
 		public override bool Equals(object obj)
 		{
-			return base.Equals (obj);
+			return obj is N_Definition && this == (N_Definition)obj;
 		}
 	}
 }

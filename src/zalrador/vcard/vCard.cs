@@ -105,6 +105,12 @@ namespace zalrador.vcard
 					vcfLine=vcfLine.Remove(vcfLine.Length-1,1);
 					vcfLine+=sr.ReadLine();
 				}
+				// A line that starts with a space or a tab continues the line before it, without
+				// that first character.
+				while (sr.Peek()==' ' || sr.Peek()=='\t')
+				{
+					vcfLine+=sr.ReadLine().Substring(1);
+				}
 
 				// Splits at the first colon. keys[0] is the property name, the rest are its
 				// parameters, and values are ';'-separated. Lines without a colon are ignored.
@@ -300,7 +306,10 @@ namespace zalrador.vcard
 							TEL_Definition tTEL=new TEL_Definition();
 							foreach(string tmp in keys)
 							{
-								tTEL.IsVoiceMessageCapable=TypePresent(tmp,"msg");
+								if (TypePresent(tmp,"msg"))
+								{
+									tTEL.IsVoiceMessageCapable=true;
+								}
 
 								if (TypePresent(tmp,"home"))
 								{
@@ -366,7 +375,10 @@ namespace zalrador.vcard
 							EMAIL_Definition eEMAIL=new EMAIL_Definition();
 							foreach(string tmp in keys)
 							{
-								eEMAIL.IsPref=TypePresent(tmp,"pref");
+								if (TypePresent(tmp,"pref"))
+								{
+									eEMAIL.IsPref=true;
+								}
 								if (TypePresent(tmp,"internet"))
 								{
 									eEMAIL.EmailType=EMAIL_TYPE.internet;
@@ -432,9 +444,11 @@ namespace zalrador.vcard
 							v.CATEGORIES.AddRange((fields[0].Split(',')));
 							break;
 						case 14:	//NOTE
+							// A note is one value, so its ';' parts are joined again, and "\;"
+							// becomes ';'.
 							if (fields.Length>0)
 							{
-								v.NOTE=fields[0];
+								v.NOTE=String.Join(";",fields).Replace("\\;",";");
 							}
 							break;
 						case 15:	//PRODID
@@ -663,7 +677,7 @@ namespace zalrador.vcard
 					}
 					if (tmp.IsPref)
 					{
-						sTmp+=",pref";
+						sTmp+=(tmp.EmailType!=0 ? ",pref" : "TYPE=pref");
 					}
 					sTmp+=":"+tmp.EmailAddress;
 					vCardQ.Enqueue(sTmp+"\r\n");
@@ -689,7 +703,7 @@ namespace zalrador.vcard
 				{
 					sTmp+=tmp+";";
 				}
-				sTmp=sTmp.TrimEnd(charsToTrimEnd);
+				sTmp=sTmp.TrimEnd(';');
 				vCardQ.Enqueue(sTmp+"\r\n");
 			}
 			if (nc.CATEGORIES!=null)
