@@ -26,7 +26,7 @@ namespace dalrotix
 
 	public class PlayCounts
 	{
-		private static string		_podPath;
+		private static string		_playCountPath;
 		private static ArrayList	_playCountEntries				= null;
 		private static uint			_headerSize						= 0;
 		private static uint			_entrySize						= 0;
@@ -48,12 +48,12 @@ namespace dalrotix
 
 		public static void SetPlayCountPath(string path)
 		{
-			_podPath		= path;
+			_playCountPath		= path;
 		}
 
 		public static void LoadPlayCounts(ref ArrayList mhltData)
 		{
-			if(File.Exists(_podPath))
+			if(File.Exists(_playCountPath))
 			{
 				FileWasPresent=true;
 				_playCountEntries = new ArrayList();
@@ -67,7 +67,7 @@ namespace dalrotix
 				{
 					BinaryReader	brIn;
 
-					fsIn	= new FileStream(_podPath, FileMode.Open, FileAccess.Read, FileShare.Read, 1000, true);
+					fsIn	= new FileStream(_playCountPath, FileMode.Open, FileAccess.Read, FileShare.Read, 1000, true);
 					brIn	= new BinaryReader(fsIn);
 
 					//header information
@@ -83,9 +83,8 @@ namespace dalrotix
 						ce.PlayCount	=	brIn.ReadUInt32();			//play count since syncing
 						ce.PlayDate		=	brIn.ReadUInt32();			//last time played
 						ce.Unknown1		=	brIn.ReadUInt32();
-						byte[] rating	=	brIn.ReadBytes(4);			//rating - make a hex string and convert to UInt32
-						string newstr	=   System.Convert.ToString(rating[0], 16);
-						ce.Rating		=	System.Convert.ToUInt32(newstr,16);
+						byte[] rating	=	brIn.ReadBytes(4);			//rating - the first byte
+						ce.Rating		=	rating[0];
 						ce.Unknown2		=	brIn.ReadUInt32();
 						brIn.ReadBytes((int)_entrySize-20);				//to skip to next
 						
@@ -171,14 +170,14 @@ namespace dalrotix
 
 		public static void WritePlayCountFile()
 		{
-			if(File.Exists(_podPath))
+			if(File.Exists(_playCountPath))
 			{
-				File.Copy(_podPath, _podPath.Replace("Play Counts", "_Play Counts"), true);
+				File.Copy(_playCountPath, _playCountPath.Replace("Play Counts", "_Play Counts"), true);
 			}
 			FileStream		fsOut	= null;
 			try
 			{
-				fsOut	= new FileStream(_podPath, FileMode.Create, FileAccess.Write, FileShare.Read, 1000, true);
+				fsOut	= new FileStream(_playCountPath, FileMode.Create, FileAccess.Write, FileShare.Read, 1000, true);
 				BinaryWriter	bwOut	= new BinaryWriter(fsOut);
 				bwOut.Write('m');
 				bwOut.Write('h');
@@ -189,7 +188,7 @@ namespace dalrotix
 				bwOut.Write(_entryCount);
 
 				for(int i=(int)(_headerSize-16)/4;i>0;i--)
-					bwOut.Write((int)0);
+					bwOut.Write(0);
 
 				foreach(CountEntry ce in _playCountEntries)
 				{
@@ -201,7 +200,7 @@ namespace dalrotix
 
 					// An entry longer than the 20 bytes above is padded to the entry size in the header.
 					for(int j=(int)(_entrySize-20)/4;j>0;j--)
-						bwOut.Write((int)0);
+						bwOut.Write(0);
 				}
 			
 				bwOut.Close();
@@ -217,14 +216,14 @@ namespace dalrotix
 						fsOut.Close();
 				}
 				catch(Exception) { }
-				if(File.Exists(_podPath.Replace("Play Counts", "_Play Counts")))
-					File.Copy(_podPath.Replace("Play Counts", "_Play Counts"), _podPath, true);
+				if(File.Exists(_playCountPath.Replace("Play Counts", "_Play Counts")))
+					File.Copy(_playCountPath.Replace("Play Counts", "_Play Counts"), _playCountPath, true);
 			}
 			finally
 			{
 				//get rid of tempfile!
-				if(File.Exists(_podPath.Replace("Play Counts", "_Play Counts")))
-					File.Delete(_podPath.Replace("Play Counts", "_Play Counts"));
+				if(File.Exists(_playCountPath.Replace("Play Counts", "_Play Counts")))
+					File.Delete(_playCountPath.Replace("Play Counts", "_Play Counts"));
 			}
 		}
 

@@ -314,9 +314,8 @@ namespace zalrador.itunesdb
                     // The Star rating - 4 bytes - 'Artist Byte'
                     byte[] ratingReverseByte = br.ReadBytes(4);
                     // Only the fourth byte is kept as the rating, e.g. bytes 00 00 00 3C give 0x3C
-                    // = 60. The hex round trip just converts that byte to uint.
-                    string ratingHex = ratingReverseByte[3].ToString("x");
-                    mhltData.rating = Convert.ToUInt32(ratingHex, 16);
+                    // = 60.
+                    mhltData.rating = ratingReverseByte[3];
 
                     // Unknown - 4 Bytes
                     br.ReadUInt32();
@@ -490,7 +489,7 @@ namespace zalrador.itunesdb
                                     mhltData.artist = bufferASCII;
                                     break;
                                 case 5:         // Genre
-                                    mhltData.genere = bufferASCII;
+                                    mhltData.genre = bufferASCII;
                                     break;
                                 case 6:         // Kind
                                     mhltData.kind = bufferASCII;
@@ -618,10 +617,8 @@ namespace zalrador.itunesdb
                     //  4 x mhod Records something dodgy here
                     br.ReadUInt32();
 
-                    // Don't know - 28 Bytes (All Seem to be zero)
-                    uint NisAllspaces = br.ReadUInt32();
-                    // NisAllspaces holds the number of playlist items that the loop below must
-                    // collect.
+                    // Number of items in the playlist - 4 bytes, then 12 bytes not known
+                    uint playlistItemCount = br.ReadUInt32();
                     br.ReadUInt32();
                     br.ReadUInt32();
                     br.ReadUInt32();
@@ -686,7 +683,7 @@ namespace zalrador.itunesdb
                     Playlist playlist = new Playlist(bufferASCII);
 
                     // Process each mhod entry within the playlist
-                    if (NisAllspaces == 0)
+                    if (playlistItemCount == 0)
                     {
                         // With no items, the rest of the record is skipped: total length minus the
                         // name, minus the 76 + 72 bytes of header and first mhod already consumed.
@@ -698,7 +695,7 @@ namespace zalrador.itunesdb
                         uint song = 0;
                         // Extra mhod records (types 100, 50, 51 or others) may sit between items;
                         // they are skipped and do not count towards the item total.
-                        while (song < NisAllspaces)
+                        while (song < playlistItemCount)
                         {
                             // 72 bytes of zero - 4 mhod - 4 Header length - 4 mhod object type
                             bufferASCII = new string(Encoding.ASCII.GetChars(br.ReadBytes(4)));
@@ -1148,15 +1145,15 @@ namespace zalrador.itunesdb
             // required because the container element is an mhit, would need to work through 
             // the mhit to find the Artist, Album and Track names are have to inspect the strings there,
             // much easier to convert to string now and work with the strings later
-            foreach (s_mhltData mytest in m_tunesDetail)
+            foreach (s_mhltData trackData in m_tunesDetail)
             {
-                whereIsCriteria = mytest.ToString().ToLower().IndexOf(criteria.ToLower());
+                whereIsCriteria = trackData.ToString().ToLower().IndexOf(criteria.ToLower());
 
                 // Found it?
                 if (whereIsCriteria != -1)
                 {
-                    if (trackOnly == false || whereIsCriteria < mytest.ToString().IndexOf("|"))
-                        foundIt.Add(mytest);
+                    if (trackOnly == false || whereIsCriteria < trackData.ToString().IndexOf("|"))
+                        foundIt.Add(trackData);
                 }
             }
 
@@ -1184,8 +1181,7 @@ namespace zalrador.itunesdb
                         // GetSongIDIndex returns -1 for an unknown ID, which is left out.
                         if (index != -1)
                         {
-                            s_mhltData picked = (s_mhltData)m_tunesDetail[index];
-                            retVal.Add(picked);
+                            retVal.Add(m_tunesDetail[index]);
                         }
                     }
                 }
@@ -1199,10 +1195,10 @@ namespace zalrador.itunesdb
         private static int GetSongIDIndex(uint songID)
         {
             int ctr = -1;
-            foreach (s_mhltData mhlt_data in m_tunesDetail)
+            foreach (s_mhltData trackData in m_tunesDetail)
             {
                 ctr++;
-                if (mhlt_data.songID == songID)
+                if (trackData.songID == songID)
                 {
                     return ctr;
                 }
@@ -1224,8 +1220,7 @@ namespace zalrador.itunesdb
                     {
                         if (trackData.artist == artist || artist == null)
                         {
-                            string path = trackData.path;
-                            return path;
+                            return trackData.path;
                         }
                     }
                 }
@@ -1242,8 +1237,7 @@ namespace zalrador.itunesdb
                     {
                         if (trackData.artist == artist || artist == null)
                         {
-                            uint retVal = trackData.rating;
-                            return retVal;
+                            return trackData.rating;
                         }
                     }
                 }

@@ -13,7 +13,7 @@ namespace zalrador.itunesdb
         public String track_name;
         public String artist;
         public String album;
-        public String genere;
+        public String genre;
         public String kind;
         public bool trackProtection;
         public String path;
