@@ -11,11 +11,11 @@ namespace dalrotix.Tests
 {
 	public class ContactsTests
 	{
-		private static AddrkControl OpenContacts(listings form)
+		private static AddbkControl OpenContacts(listings form)
 		{
 			Click(form, "pictureBoxContacts_Click");
 			Pump();
-			AddrkControl contacts = Get<AddrkControl>(form, "_contactsControl");
+			AddbkControl contacts = Get<AddbkControl>(form, "_contactsControl");
 			Assert.True(contacts.Visible);
 			return contacts;
 		}
@@ -45,7 +45,7 @@ namespace dalrotix.Tests
 			listings form = Start();
 			try
 			{
-				AddrkControl contacts = OpenContacts(form);
+				AddbkControl contacts = OpenContacts(form);
 				ListView list = Get<ListView>(contacts, "listViewContacts");
 				Click(contacts, "menuItemAddCard_Click");
 				AddContact pane = Get<AddContact>(contacts, "addContact");
@@ -86,7 +86,7 @@ namespace dalrotix.Tests
 			{
 				Directory.CreateDirectory("/Contacts");
 				File.WriteAllText("/Contacts/other.vcf", "BEGIN:VCARD\r\nN:Jones;Ann\r\nPRODID:OtherApp\r\nEND:VCARD\r\n");
-				AddrkControl contacts = OpenContacts(form);
+				AddbkControl contacts = OpenContacts(form);
 				Click(contacts, "menuItemAddCard_Click");
 				AddContact pane = Get<AddContact>(contacts, "addContact");
 				FillAndOk(pane, "", " ", "Nobody");
@@ -114,7 +114,7 @@ namespace dalrotix.Tests
 			{
 				string folder = Temp("vcards");
 				File.WriteAllText(folder + "/friend.vcf", "BEGIN:VCARD\r\nVERSION:3.0\r\nN:Brown;Tom\r\nEMAIL;TYPE=internet:tom@example.org\r\nEND:VCARD\r\n");
-				AddrkControl contacts = OpenContacts(form);
+				AddbkControl contacts = OpenContacts(form);
 				DataObject data = new DataObject(DataFormats.FileDrop, new string[] { folder + "/friend.vcf" });
 				Call(contacts, "listViewContacts_DragDrop", contacts, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
 
@@ -159,7 +159,7 @@ namespace dalrotix.Tests
 				bob.N.FamilyName = "Ray";
 				outlook.CreateNewOutlookContact(ref bob);
 
-				AddrkControl contacts = OpenContacts(form);
+				AddbkControl contacts = OpenContacts(form);
 				Click(contacts, "buttonBarOutlook_Click");
 				AddbkOutlook import = Get<AddbkOutlook>(contacts, "impOutlook");
 				ListView offered = Get<ListView>(import, "listViewOutlook");
@@ -207,7 +207,7 @@ namespace dalrotix.Tests
 					card.FN = "Person " + i;
 					outlook.CreateNewOutlookContact(ref card);
 				}
-				AddrkControl contacts = OpenContacts(form);
+				AddbkControl contacts = OpenContacts(form);
 				Click(contacts, "buttonBarOutlook_Click");
 				AddbkOutlook import = Get<AddbkOutlook>(contacts, "impOutlook");
 				Click(import, "buttonImport_Click");

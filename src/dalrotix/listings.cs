@@ -51,7 +51,7 @@ namespace dalrotix
 		private SearchBar _searchBar;
 		private noipodfound noipod;
 		private noteeditorcontrol1 _noteEditorControl;
-		private AddrkControl _contactsControl;
+		private AddbkControl _contactsControl;
 		private QTWrapper qtplayer;
 		private bool _isItunesInstalled;
 		private bool _readyForNextPlaylist;
@@ -3423,7 +3423,7 @@ namespace dalrotix
 
 			if (iPodDrive != "NOTFOUND")
 			{
-				_contactsControl = new AddrkControl(_isDemo);
+				_contactsControl = new AddbkControl(_isDemo);
 				_contactsControl.Populate(iPodDrive + "Contacts");
 				_contactsControl.Location = new Point(0,panelControls.Bottom);
 				_contactsControl.Size = new Size(ClientRectangle.Width, ClientSize.Height - panelControls.Height);

@@ -9,7 +9,7 @@ using System.Diagnostics;
 
 namespace dalrotix
 {
-	public class AddrkControl : System.Windows.Forms.UserControl
+	public class AddbkControl : System.Windows.Forms.UserControl
 	{
 		private System.Windows.Forms.Label labelTitle;
 		private System.Windows.Forms.ListView listViewContacts;
@@ -47,12 +47,12 @@ namespace dalrotix
         AddbkOutlook impOutlook = null;
         private System.Drawing.Bitmap _cardBmp;
 
-		public AddrkControl(bool isDemo)
+		public AddbkControl(bool isDemo)
 		{
 			InitializeComponent();
 			_isDemo = isDemo;
 			_contactCards = new ArrayList();
-			_cardBmp = new Bitmap(typeof(AddrkControl), "card.bmp");
+			_cardBmp = new Bitmap(typeof(AddbkControl), "card.bmp");
 		}
 
 		protected override void Dispose( bool disposing )
@@ -64,7 +64,7 @@ namespace dalrotix
 		#region Component Designer generated code
 		private void InitializeComponent() {
 			this.components = new System.ComponentModel.Container();
-			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(AddrkControl));
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(AddbkControl));
 			this.labelTitle = new System.Windows.Forms.Label();
 			this.listViewContacts = new System.Windows.Forms.ListView();
 			this.columnHeaderContact = new System.Windows.Forms.ColumnHeader();
@@ -361,7 +361,7 @@ namespace dalrotix
 			this.buttonBarOutlook.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 			this.buttonBarOutlook.Click += new System.EventHandler(this.buttonBarOutlook_Click);
 			// 
-			// AddrkControl
+			// AddbkControl
 			// 
 			this.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("$this.BackgroundImage")));
 			this.Controls.Add(this.pictureBoxPhone);
@@ -370,7 +370,7 @@ namespace dalrotix
 			this.Controls.Add(this.panelContacts);
 			this.Controls.Add(this.labelTitle);
 			this.Controls.Add(this.panelBottomBar);
-			this.Name = "AddrkControl";
+			this.Name = "AddbkControl";
 			this.Size = new System.Drawing.Size(512, 304);
 			this.panelContacts.ResumeLayout(false);
 			this.panelBottomBar.ResumeLayout(false);
@@ -1294,7 +1294,6 @@ namespace dalrotix
             // The importer is refreshed with the contacts already on the device each time it
             // opens.
             impOutlook.SetiPodContacts();
-            Queue p = new Queue();
             impOutlook.Reset();
 
             Cursor = Cursors.Default;
