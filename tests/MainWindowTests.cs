@@ -191,7 +191,7 @@ namespace dalrotix.Tests
 
 		private static void CopyAndWait(listings form)
 		{
-			Click(form, "pictureBox1_Click");
+			Click(form, "pictureBoxCopy_Click");
 			Assert.True(WaitFor(delegate
 			{
 				Call(form, "timerNextCopyListCheck_Tick", form, EventArgs.Empty);
@@ -243,7 +243,7 @@ namespace dalrotix.Tests
 			try
 			{
 				Set(form, "_tracksCopied", 45L);
-				Click(form, "pictureBox1_Click");
+				Click(form, "pictureBoxCopy_Click");
 				Assert.Contains("dalroTix Demo", DialogsSeen);
 				Assert.False(Get<bool>(form, "_isCopying"));
 				Assert.Equal(45L, Get<long>(form, "_tracksCopied"));
@@ -254,7 +254,7 @@ namespace dalrotix.Tests
 				Assert.Equal(50L, Get<long>(form, "_tracksCopied"));
 
 				Set(form, "_selectedTotalSize", ulong.MaxValue);
-				Click(form, "pictureBox1_Click");
+				Click(form, "pictureBoxCopy_Click");
 				Assert.Equal("Insufficient Disk Space To Copy Selection.", Get<Label>(form, "labelStatus").Text);
 				Assert.Equal(50L, Get<long>(form, "_tracksCopied"));
 			}
@@ -281,13 +281,13 @@ namespace dalrotix.Tests
 				Assert.Contains("AR:Bram Okafor AL:Late Shift SO:Night Bus", File.ReadAllText(log));
 
 				SelectRows(songs);
-				Click(form, "pictureBox1_Click");
+				Click(form, "pictureBoxCopy_Click");
 				Assert.True(WaitFor(delegate
 				{
 					Call(form, "timerNextCopyListCheck_Tick", form, EventArgs.Empty);
 					return Directory.GetFiles(Get<string>(form, "m_destPath"), "*", SearchOption.AllDirectories).Length > 0;
 				}, 5));
-				Click(form, "pictureBox1_Click");
+				Click(form, "pictureBoxCopy_Click");
 				Assert.False(Get<bool>(form, "_isCopying"));
 				Assert.Equal("Copy Cancelled", Get<Label>(form, "labelStatus").Text);
 				System.Threading.Thread.Sleep(2000);
@@ -410,7 +410,7 @@ namespace dalrotix.Tests
 				File.SetLastWriteTime("/iPod_Control/iTunes/iTunesDB", DateTime.Now.AddMinutes(1));
 				Assert.True(iTunesDB.iPodUpdated);
 
-				Click(form, "pictureBox1_Click");
+				Click(form, "pictureBoxCopy_Click");
 				Assert.Contains("iPod Has Been Updated", DialogsSeen);
 				Assert.False(Get<bool>(form, "_isCopying"));
 				Assert.Equal(new object[] { "All (1 Artists)", "New Artist" }, new ArrayList(Get<ListBox>(form, "listBox1").Items).ToArray());

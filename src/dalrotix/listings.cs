@@ -23,7 +23,7 @@ namespace dalrotix
 		private bool listRowColorBlue;
 		private ImageList imageListFileTypes;
 		private Panel panelAlbums;
-		private Splitter splitterVirtical;
+		private Splitter splitterVertical;
 		private Label label2;
 		private Splitter splitterHorizontal;
 		private Panel panelArtistAndAlbum;
@@ -127,7 +127,7 @@ namespace dalrotix
 		private PictureBox pictureBoxHelp;
 		private PictureBox pictureBoxNotes;
 		private Panel panelCurrentlyPlaying;
-		private Label labelTranferButton;
+		private Label labelTransferButton;
 		private Label labelHelpButton;
 		private Label labelOptionsButton;
 		private Label labelNotesButton;
@@ -398,7 +398,7 @@ namespace dalrotix
 			this.panelAlbums = new System.Windows.Forms.Panel();
 			this.listBox2 = new System.Windows.Forms.ListBox();
 			this.label2 = new System.Windows.Forms.Label();
-			this.splitterVirtical = new System.Windows.Forms.Splitter();
+			this.splitterVertical = new System.Windows.Forms.Splitter();
 			this.panelArtist = new System.Windows.Forms.Panel();
 			this.listBox1 = new System.Windows.Forms.ListBox();
 			this.label1 = new System.Windows.Forms.Label();
@@ -415,7 +415,7 @@ namespace dalrotix
 			this.labelArtist = new System.Windows.Forms.Label();
 			this.labelTrack = new System.Windows.Forms.Label();
 			this.timeSlider = new NiceSlider();
-			this.labelTranferButton = new System.Windows.Forms.Label();
+			this.labelTransferButton = new System.Windows.Forms.Label();
 			this.labelHelpButton = new System.Windows.Forms.Label();
 			this.labelOptionsButton = new System.Windows.Forms.Label();
 			this.labelNotesButton = new System.Windows.Forms.Label();
@@ -653,7 +653,7 @@ namespace dalrotix
 			// 
 			this.panelArtistAndAlbum.BackColor = System.Drawing.Color.Transparent;
 			this.panelArtistAndAlbum.Controls.Add(this.panelAlbums);
-			this.panelArtistAndAlbum.Controls.Add(this.splitterVirtical);
+			this.panelArtistAndAlbum.Controls.Add(this.splitterVertical);
 			this.panelArtistAndAlbum.Controls.Add(this.panelArtist);
 			this.panelArtistAndAlbum.Dock = System.Windows.Forms.DockStyle.Top;
 			this.panelArtistAndAlbum.Location = new System.Drawing.Point(143, 68);
@@ -698,14 +698,14 @@ namespace dalrotix
 			this.label2.Text = "Albums";
 			this.label2.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
-			// splitterVirtical
+			// splitterVertical
 			// 
-			this.splitterVirtical.BackColor = System.Drawing.SystemColors.ScrollBar;
-			this.splitterVirtical.Location = new System.Drawing.Point(232, 0);
-			this.splitterVirtical.Name = "splitterVirtical";
-			this.splitterVirtical.Size = new System.Drawing.Size(3, 163);
-			this.splitterVirtical.TabIndex = 1;
-			this.splitterVirtical.TabStop = false;
+			this.splitterVertical.BackColor = System.Drawing.SystemColors.ScrollBar;
+			this.splitterVertical.Location = new System.Drawing.Point(232, 0);
+			this.splitterVertical.Name = "splitterVertical";
+			this.splitterVertical.Size = new System.Drawing.Size(3, 163);
+			this.splitterVertical.TabIndex = 1;
+			this.splitterVertical.TabStop = false;
 			// 
 			// panelArtist
 			// 
@@ -799,7 +799,7 @@ namespace dalrotix
 			this.panelControls.Controls.Add(this.pictureBoxContacts);
 			this.panelControls.Controls.Add(this.labelContactsButton);
 			this.panelControls.Controls.Add(this.panelCurrentlyPlaying);
-			this.panelControls.Controls.Add(this.labelTranferButton);
+			this.panelControls.Controls.Add(this.labelTransferButton);
 			this.panelControls.Controls.Add(this.labelHelpButton);
 			this.panelControls.Controls.Add(this.labelOptionsButton);
 			this.panelControls.Controls.Add(this.labelNotesButton);
@@ -929,14 +929,14 @@ namespace dalrotix
 			this.timeSlider.TabIndex = 4;
 			this.timeSlider.OnSliderPositionMovedEvent += new SliderPositionMoved(this.timeSlider_OnSliderPositionMovedEvent);
 			// 
-			// labelTranferButton
+			// labelTransferButton
 			// 
-			this.labelTranferButton.Location = new System.Drawing.Point(139, 47);
-			this.labelTranferButton.Name = "labelTranferButton";
-			this.labelTranferButton.Size = new System.Drawing.Size(40, 14);
-			this.labelTranferButton.TabIndex = 18;
-			this.labelTranferButton.Text = "iTunes";
-			this.labelTranferButton.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+			this.labelTransferButton.Location = new System.Drawing.Point(139, 47);
+			this.labelTransferButton.Name = "labelTransferButton";
+			this.labelTransferButton.Size = new System.Drawing.Size(40, 14);
+			this.labelTransferButton.TabIndex = 18;
+			this.labelTransferButton.Text = "iTunes";
+			this.labelTransferButton.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
 			// labelHelpButton
 			// 
@@ -1084,9 +1084,9 @@ namespace dalrotix
 			this.pictureBoxCopy.SizeMode = System.Windows.Forms.PictureBoxSizeMode.CenterImage;
 			this.pictureBoxCopy.TabIndex = 1;
 			this.pictureBoxCopy.TabStop = false;
-			this.pictureBoxCopy.Click += new System.EventHandler(this.pictureBox1_Click);
-			this.pictureBoxCopy.MouseEnter += new System.EventHandler(this.pictureBox1_MouseEnter);
-			this.pictureBoxCopy.MouseLeave += new System.EventHandler(this.pictureBox1_MouseLeave);
+			this.pictureBoxCopy.Click += new System.EventHandler(this.pictureBoxCopy_Click);
+			this.pictureBoxCopy.MouseEnter += new System.EventHandler(this.pictureBoxCopy_MouseEnter);
+			this.pictureBoxCopy.MouseLeave += new System.EventHandler(this.pictureBoxCopy_MouseLeave);
 			// 
 			// panelCopyProgress
 			// 
@@ -1513,7 +1513,7 @@ namespace dalrotix
 
 				// Show notes always come from the first selected row, even when several rows are
 				// selected.
-				ListViewItem lvi0 = (ListViewItem)listViewSongs.SelectedItems[0];
+				ListViewItem lvi0 = listViewSongs.SelectedItems[0];
 
 				if (((s_mhltData)lvi0.Tag).IsPodcast)
 				{
@@ -1983,7 +1983,7 @@ namespace dalrotix
 			return true;
 		}
 		
-		private void pictureBox1_Click(object sender, System.EventArgs e)
+		private void pictureBoxCopy_Click(object sender, System.EventArgs e)
 		{
 			if (_isCopying)
 			{
@@ -2375,7 +2375,7 @@ namespace dalrotix
 			qtplayer.Volume = vea.Volume;
 		}
 
-		private void pictureBox1_MouseEnter(object sender, System.EventArgs e)
+		private void pictureBoxCopy_MouseEnter(object sender, System.EventArgs e)
 		{
 			if (_isCopying)
 				pictureBoxCopy.Image = copy_cancel_hover;
@@ -2383,7 +2383,7 @@ namespace dalrotix
 				pictureBoxCopy.Image = copy_hover;
 		}
 
-		private void pictureBox1_MouseLeave(object sender, System.EventArgs e)
+		private void pictureBoxCopy_MouseLeave(object sender, System.EventArgs e)
 		{
 			if (_isCopying)
 				pictureBoxCopy.Image = copy_cancel;
@@ -2443,7 +2443,7 @@ namespace dalrotix
 			else 
 				startPath = System.Environment.CurrentDirectory + "\\help\\help\\index.html";
 
-			System.Diagnostics.Process.Start(@startPath);
+			System.Diagnostics.Process.Start(startPath);
 
 		}
 
@@ -2524,12 +2524,12 @@ namespace dalrotix
 			if (_isItunesInstalled)
 			{
 				pictureBoxITunes.Visible = vis;
-				labelTranferButton.Visible = vis;
+				labelTransferButton.Visible = vis;
 			}
 			else
 			{
 				pictureBoxITunes.Visible = false;
-				labelTranferButton.Visible = false;
+				labelTransferButton.Visible = false;
 			}
 		}
 
@@ -2822,7 +2822,6 @@ namespace dalrotix
 				{
 					bool isPodcast = ((s_mhltData)listViewSongs.Items[i].Tag).IsPodcast;
 					SelectedSongItem ssi = new SelectedSongItem(artist, album, listViewSongs.Items[i].Text, songlength, listViewSongs.Items[i].ImageIndex, songIndex, isPodcast);
-					ssi.album = album;					
 					m_selectedSongs.Enqueue(ssi);
 					qtplayer.AddTrackToPlayList(path);
 				}
@@ -3176,9 +3175,7 @@ namespace dalrotix
 
 			if (criteria!="")
 			{
-				ArrayList al_search = new ArrayList();
-				al_search.AddRange(iTunesDB.Search(criteria, trackOnly).ToArray());
-				_songsToList.AddRange(al_search);
+				_songsToList.AddRange(iTunesDB.Search(criteria, trackOnly));
 			}
 
 			UpdateSongList();
@@ -3302,7 +3299,7 @@ namespace dalrotix
 					{
 						// Called while _isCopying is true, so the handler takes its cancel path.
 						// The same applies to the transfer handler below.
-						pictureBox1_Click(this, new EventArgs());
+						pictureBoxCopy_Click(this, new EventArgs());
 						MessageBox.Show("dalroTix cannot copy songs because iTunes has updated your iPod\r\nor your iPod has been disconnected.\r\ndalroTix will now read your iPod again to see what has changed.\r\nPlease try copying your selection again.",
 							"iPod Has Been Updated",MessageBoxButtons.OK,MessageBoxIcon.Error);
 					}
@@ -3369,11 +3366,6 @@ namespace dalrotix
 				if (optForm.iPodDrive != "Auto Detect")
 					labelStatus.Text += " on drive "+optForm.iPodDrive.Replace(":\\","");
 
-				return false;
-			}
-			else if (!iTunesDB.iPodDatabaseReadOK)
-			{
-				labelStatus.Text = "iPod Database Read Error. Wait for retry...";
 				return false;
 			}
 			else if (!iTunesDB.iPodDatabaseReadOK)
