@@ -76,8 +76,8 @@ namespace zalrador.outlook
 		}
 
         ///<summary>Gets an enumeration of Contact Summaries.</summary>
-        ///<param name="contactSumaries">Retruns a queue of Contact Summary objects.</param>
-		public bool GetContactSummaries(ref Queue contactSumaries)
+        ///<param name="contactSummaries">Returns a queue of Contact Summary objects.</param>
+		public bool GetContactSummaries(ref Queue contactSummaries)
 		{
             if (!OutlookContacted) return false;
 
@@ -88,7 +88,7 @@ namespace zalrador.outlook
 				if (!this.LoadContacts()) return false;
 			}
 
-			contactSumaries.Clear();
+			contactSummaries.Clear();
 			foreach(ContactStore c in this._outlookContacts)
 			{
 				ContactSummary cs = new ContactSummary();
@@ -97,7 +97,7 @@ namespace zalrador.outlook
 				// from the cached fields, so they reflect saves made since the load.
 				cs.EntryID = c.ci.EntryID;
 				cs.LastModificationTime = c.ci.LastModificationTime;
-				contactSumaries.Enqueue(cs);
+				contactSummaries.Enqueue(cs);
 			}
 			return true;
 		}
@@ -231,8 +231,7 @@ namespace zalrador.outlook
 			int index = this.FindContactIndex(entryID);
 			if (index >= 0)
 			{
-                DateTime date = ((ContactStore) this._outlookContacts[index]).LastModificationTime;
-                return date;
+                return ((ContactStore) this._outlookContacts[index]).LastModificationTime;
 			}
 
             // Returns the current time when the contact is not found
@@ -249,8 +248,7 @@ namespace zalrador.outlook
             ContactStore Search = new ContactStore();
 			Search.EntryID = entryID;
 			// We are using the binary search to avoid the enumeration within an enumeration
-			int index = this._outlookContacts.BinarySearch(Search, new CContactComparer());
-			return index;
+			return this._outlookContacts.BinarySearch(Search, new CContactComparer());
 		}
 
         ///<summary>Reads the Contact aat the apecified index into the vCard object.</summary>

@@ -160,9 +160,9 @@ namespace zalrador.vcard
 							// two entries.
 							string[] tmpStringArray=fields[0].Split(',');
 							v.NICKNAME=System.Array.CreateInstance(typeof(string),tmpStringArray.Length);
-							for (int nExample=0;nExample<tmpStringArray.Length;nExample++)
+							for (int i=0;i<tmpStringArray.Length;i++)
 							{
-								v.NICKNAME.SetValue(tmpStringArray[nExample],nExample);
+								v.NICKNAME.SetValue(tmpStringArray[i],i);
 							}
 							break;
 						case 3:		//FN
@@ -426,9 +426,9 @@ namespace zalrador.vcard
 							// Each ';' component becomes one array element, e.g. "Acme;Sales"
 							// gives two.
 							v.ORG=System.Array.CreateInstance(typeof(string),fields.Length);
-							for (int nExample=0;nExample<fields.Length;nExample++)
+							for (int i=0;i<fields.Length;i++)
 							{
-								v.ORG.SetValue(fields[nExample],nExample);
+								v.ORG.SetValue(fields[i],i);
 							}
 							break;
 						case 13:	//CATEGORIES
@@ -812,11 +812,9 @@ namespace zalrador.vcard
 		/// <returns></returns>
 		public static DateTime GetCardRevisionDate(vCardContent vcard)
 		{
-			string sDateTime=vcard.REV;
 			// Uses the current culture. A null REV gives DateTime.MinValue, and unparseable text
 			// throws FormatException.
-			DateTime date=Convert.ToDateTime(sDateTime);
-			return date;
+			return Convert.ToDateTime(vcard.REV);
 		}
 		#endregion
 	}
