@@ -431,10 +431,10 @@ namespace dalrotix
 					softWare = softWare.OpenSubKey( "podcopy" );
 
 				// Retrieve the value names.
-				String[] stuff = softWare.GetValueNames();
+				String[] valueNames = softWare.GetValueNames();
  
 				// ENUMERATE.
-				foreach( String s in stuff )
+				foreach( String s in valueNames )
 				{
 					// Differentiate.
 					switch( s )
