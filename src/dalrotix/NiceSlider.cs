@@ -117,22 +117,22 @@ namespace dalrotix
     g.DrawImage(_progressGraphic,1,1,buttonSlider.Left-1,this.Height-2);
    }
 
-   int time1 = _maxPos - _currentPos;
+   int remainingTime = _maxPos - _currentPos;
    // Positions are scaled by 1.66 before formatting as time; for example 100 positions show as the
    // time for 166.
-   time1 = (int)(time1*1.66);
+   remainingTime = (int)(remainingTime*1.66);
 
    StringFormat sf = new StringFormat();
    sf.LineAlignment = StringAlignment.Center;
    sf.Alignment = StringAlignment.Far;
    Font f = new Font(this.Font.FontFamily,7);
-   string text1 = Utilities.ConvertToTime(time1);
+   string remainingText = Utilities.ConvertToTime(remainingTime);
    // The minus sign is added only when the formatted remaining time is not empty.
-   if (text1!="")
+   if (remainingText!="")
    {
-    text1 = "- "+ Utilities.ConvertToTime(time1);
+    remainingText = "- "+ Utilities.ConvertToTime(remainingTime);
    }
-   g.DrawString(text1,f,Brushes.Black, new RectangleF(this.Width/2,0,this.Width/2-3,this.Height-1),sf);
+   g.DrawString(remainingText,f,Brushes.Black, new RectangleF(this.Width/2,0,this.Width/2-3,this.Height-1),sf);
    sf.Alignment = StringAlignment.Near;
    g.DrawString(Utilities.ConvertToTime((int)(_currentPos * 1.66)),f,Brushes.Black, new RectangleF(3,0,this.Width/2,this.Height-1),sf);
    f.Dispose();

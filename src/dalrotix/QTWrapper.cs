@@ -41,20 +41,20 @@ namespace dalrotix
 			//the time always comes from the player control itself
 			get
 			{
-				string test = axQTActiveXPlugin1.GetPluginStatus();
-				int errorAt = test.IndexOf("Error");
+				string status = axQTActiveXPlugin1.GetPluginStatus();
+				int errorAt = status.IndexOf("Error");
 				if (errorAt==-1)
 				{
-					int temp=0;
+					int time=0;
 					try
 					{
-						temp = axQTActiveXPlugin1.GetTime();
+						time = axQTActiveXPlugin1.GetTime();
 					}
 					catch (Exception)
 					{
 						Console.WriteLine("QTWrapper: QT GetTime call failed");
 					}
-					return temp;
+					return time;
 				}
 				else
 				{
@@ -76,8 +76,8 @@ namespace dalrotix
 		{
 			get
 			{
-				string test = axQTActiveXPlugin1.GetPluginStatus();
-				int errorAt = test.IndexOf("Error");
+				string status = axQTActiveXPlugin1.GetPluginStatus();
+				int errorAt = status.IndexOf("Error");
 				if (errorAt==-1)
 				{
 					return axQTActiveXPlugin1.GetDuration();
@@ -199,8 +199,8 @@ namespace dalrotix
 			if (!_qtinstalled)
 			{return false;}
 			//Status check
-			string test = axQTActiveXPlugin1.GetPluginStatus();
-			int errorAt = test.IndexOf("Error");
+			string status = axQTActiveXPlugin1.GetPluginStatus();
+			int errorAt = status.IndexOf("Error");
 			if (errorAt==-1)
 			{
 				//Get time then stop
@@ -294,11 +294,11 @@ namespace dalrotix
 		{
 			if (_trackList.Count != 0)
 			{
-				string temp = (string)_trackList.Dequeue();
-				if (temp != "NOTFOUND")
+				string trackPath = (string)_trackList.Dequeue();
+				if (trackPath != "NOTFOUND")
 				{
 					_playing = true;
-					axQTActiveXPlugin1.SetURL(temp);
+					axQTActiveXPlugin1.SetURL(trackPath);
 					axQTActiveXPlugin1.SetVolume(_volume); //set previously chosen volume
 					
 				}
