@@ -57,7 +57,7 @@ namespace dalrotix.Tests
 				Assert.StartsWith("ipcSmithJane", card.UID);
 				Assert.True(((TEL_Definition)card.TEL[0]).IsCell);
 				Assert.Equal("Smith, Jane", list.SelectedItems[0].Text);
-				Assert.Contains("mobile: 07700 900123", Get<RichTextBox>(contacts, "richTextBox1").Text);
+				Assert.Contains("mobile: 07700 900123", Get<RichTextBox>(contacts, "richTextBoxDetails").Text);
 
 				Click(contacts, "menuItemEdit_Click");
 				Assert.Equal("Engineer", Get<TextBox>(pane, "textBoxTitle").Text);

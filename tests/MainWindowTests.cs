@@ -18,9 +18,9 @@ namespace dalrotix.Tests
 			listings form = Start();
 			try
 			{
-				ListBox artists = Get<ListBox>(form, "listBox1");
+				ListBox artists = Get<ListBox>(form, "listBoxArtists");
 				Assert.Equal(new object[] { "All (3 Artists)", "Bram Okafor", "Maria Lindqvist", "The Quiet Ones" }, new ArrayList(artists.Items).ToArray());
-				Assert.Equal("All (5 Albums)", Get<ListBox>(form, "listBox2").Items[0]);
+				Assert.Equal("All (5 Albums)", Get<ListBox>(form, "listBoxAlbums").Items[0]);
 				ListView playlists = Get<ListView>(form, "listViewPlaylists");
 				Assert.Equal(new string[] { "Library", "Podcasts", "Road Trip" }, new string[] { playlists.Items[0].Text, playlists.Items[1].Text, playlists.Items[2].Text });
 				Assert.Equal(8, Get<ListView>(form, "listViewSongs").Items.Count);
@@ -53,7 +53,7 @@ namespace dalrotix.Tests
 				Click(noipod, "buttonUseDrive_Click");
 				Pump();
 
-				Assert.Equal("All (3 Artists)", Get<ListBox>(form, "listBox1").Items[0]);
+				Assert.Equal("All (3 Artists)", Get<ListBox>(form, "listBoxArtists").Items[0]);
 				Assert.True(Get<PictureBox>(form, "pictureBoxCopy").Enabled);
 				Assert.False(noipod.Visible);
 			}
@@ -71,18 +71,18 @@ namespace dalrotix.Tests
 			listings form = Start();
 			try
 			{
-				ListBox artists = Get<ListBox>(form, "listBox1");
+				ListBox artists = Get<ListBox>(form, "listBoxArtists");
 				artists.ClearSelected();
 				artists.SelectedItem = "Bram Okafor";
 				Pump();
-				Assert.Equal(new object[] { "All (2 Albums)", "City Echoes", "Late Shift" }, new ArrayList(Get<ListBox>(form, "listBox2").Items).ToArray());
+				Assert.Equal(new object[] { "All (2 Albums)", "City Echoes", "Late Shift" }, new ArrayList(Get<ListBox>(form, "listBoxAlbums").Items).ToArray());
 
 				ListView songs = Get<ListView>(form, "listViewSongs");
 				Assert.Equal(3, songs.Items.Count);
 				SelectRows(songs, "Metro", "Night Bus");
 				Assert.Equal("2 of 3 songs selected, 0:09, 140.6 KB", Get<Label>(form, "labelStatus").Text);
 
-				Get<ListBox>(form, "listBox2").SelectedItem = "Late Shift";
+				Get<ListBox>(form, "listBoxAlbums").SelectedItem = "Late Shift";
 				Pump();
 				Assert.Single(songs.Items);
 			}
@@ -210,7 +210,7 @@ namespace dalrotix.Tests
 				Directory.CreateDirectory(music + "/Bram Okafor/City Echoes");
 				File.WriteAllText(music + "/Bram Okafor/City Echoes/02 Rooftops.mp3", "kept");
 
-				ListBox artists = Get<ListBox>(form, "listBox1");
+				ListBox artists = Get<ListBox>(form, "listBoxArtists");
 				artists.ClearSelected();
 				artists.SelectedItem = "Bram Okafor";
 				Pump();
@@ -387,9 +387,9 @@ namespace dalrotix.Tests
 
 				Click(form, "pictureBoxNotes_Click");
 				File.WriteAllText("/Notes/Elsewhere", "");
-				Get<ListBox>(form, "listBox1").Items.Clear();
+				Get<ListBox>(form, "listBoxArtists").Items.Clear();
 				options.iPodDrive = "/";
-				Assert.Equal("All (3 Artists)", Get<ListBox>(form, "listBox1").Items[0]);
+				Assert.Equal("All (3 Artists)", Get<ListBox>(form, "listBoxArtists").Items[0]);
 				Assert.Equal("/", new COptions().iPodDrive);
 				Click(form, "pictureBoxNotes_Click");
 				Assert.NotNull(Row(Get<ListView>(Get<noteeditorcontrol1>(form, "_noteEditorControl"), "listViewNotes"), "Elsewhere"));
@@ -413,7 +413,7 @@ namespace dalrotix.Tests
 				Click(form, "pictureBoxCopy_Click");
 				Assert.Contains("iPod Has Been Updated", DialogsSeen);
 				Assert.False(Get<bool>(form, "_isCopying"));
-				Assert.Equal(new object[] { "All (1 Artists)", "New Artist" }, new ArrayList(Get<ListBox>(form, "listBox1").Items).ToArray());
+				Assert.Equal(new object[] { "All (1 Artists)", "New Artist" }, new ArrayList(Get<ListBox>(form, "listBoxArtists").Items).ToArray());
 				Assert.Equal("iPod Information Updated.", Get<Label>(form, "labelStatus").Text);
 				Assert.False(iTunesDB.iPodUpdated);
 			}

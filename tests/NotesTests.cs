@@ -73,7 +73,7 @@ namespace dalrotix.Tests
 				Call(editor, "LoadNotesList");
 				SelectRows(notes, "Groceries", "Ideas");
 				DialogAnswer = DialogResult.Yes;
-				Click(editor, "button1_Click");
+				Click(editor, "buttonNoteDelete_Click");
 				Assert.Contains("Delete Note Confirmation", DialogsSeen);
 				Assert.Empty(Directory.GetFiles("/Notes"));
 				Assert.Equal(0, notes.Items.Count);

@@ -17,7 +17,7 @@ namespace dalrotix
 		private System.Windows.Forms.ImageList imageList;
 		private System.Windows.Forms.Splitter splitter1;
 		private System.Windows.Forms.Panel panelContacts;
-		private System.Windows.Forms.RichTextBox richTextBox1;
+		private System.Windows.Forms.RichTextBox richTextBoxDetails;
 		private AddContact addContact;
 		private System.Windows.Forms.ContextMenu contextMenuContacts;
 		private System.Windows.Forms.MenuItem menuItemAddCard;
@@ -79,7 +79,7 @@ namespace dalrotix
 			this.imageList = new System.Windows.Forms.ImageList(this.components);
 			this.splitter1 = new System.Windows.Forms.Splitter();
 			this.panelContacts = new System.Windows.Forms.Panel();
-			this.richTextBox1 = new System.Windows.Forms.RichTextBox();
+			this.richTextBoxDetails = new System.Windows.Forms.RichTextBox();
 			this.folderBrowserDialogvCard = new System.Windows.Forms.FolderBrowserDialog();
 			this.openFileDialogvCard = new System.Windows.Forms.OpenFileDialog();
 			this.pictureBoxPhone = new System.Windows.Forms.PictureBox();
@@ -218,19 +218,19 @@ namespace dalrotix
 			this.panelContacts.Size = new System.Drawing.Size(184, 249);
 			this.panelContacts.TabIndex = 5;
 			// 
-			// richTextBox1
+			// richTextBoxDetails
 			// 
-			this.richTextBox1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.richTextBox1.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.richTextBox1.Location = new System.Drawing.Point(189, 23);
-			this.richTextBox1.Name = "richTextBox1";
-			this.richTextBox1.ReadOnly = true;
-			this.richTextBox1.ScrollBars = System.Windows.Forms.RichTextBoxScrollBars.ForcedVertical;
-			this.richTextBox1.ShowSelectionMargin = true;
-			this.richTextBox1.Size = new System.Drawing.Size(323, 249);
-			this.richTextBox1.TabIndex = 6;
-			this.richTextBox1.Text = "";
-			this.richTextBox1.LinkClicked += new System.Windows.Forms.LinkClickedEventHandler(this.richTextBox1_LinkClicked);
+			this.richTextBoxDetails.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.richTextBoxDetails.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.richTextBoxDetails.Location = new System.Drawing.Point(189, 23);
+			this.richTextBoxDetails.Name = "richTextBoxDetails";
+			this.richTextBoxDetails.ReadOnly = true;
+			this.richTextBoxDetails.ScrollBars = System.Windows.Forms.RichTextBoxScrollBars.ForcedVertical;
+			this.richTextBoxDetails.ShowSelectionMargin = true;
+			this.richTextBoxDetails.Size = new System.Drawing.Size(323, 249);
+			this.richTextBoxDetails.TabIndex = 6;
+			this.richTextBoxDetails.Text = "";
+			this.richTextBoxDetails.LinkClicked += new System.Windows.Forms.LinkClickedEventHandler(this.richTextBoxDetails_LinkClicked);
 			// 
 			// openFileDialogvCard
 			// 
@@ -365,7 +365,7 @@ namespace dalrotix
 			// 
 			this.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("$this.BackgroundImage")));
 			this.Controls.Add(this.pictureBoxPhone);
-			this.Controls.Add(this.richTextBox1);
+			this.Controls.Add(this.richTextBoxDetails);
 			this.Controls.Add(this.splitter1);
 			this.Controls.Add(this.panelContacts);
 			this.Controls.Add(this.labelTitle);
@@ -493,24 +493,24 @@ namespace dalrotix
 
 		private void ShowNoContact()
 		{
-            richTextBox1.Clear();
-            richTextBox1.Font = new Font(this.Font.FontFamily, 10, FontStyle.Regular);
-            richTextBox1.ForeColor = Color.Gray;
+            richTextBoxDetails.Clear();
+            richTextBoxDetails.Font = new Font(this.Font.FontFamily, 10, FontStyle.Regular);
+            richTextBoxDetails.ForeColor = Color.Gray;
 
             if (listViewContacts.Items.Count != 0)
             {
-                richTextBox1.AppendText("\r\nSelect a contact to begin.");
+                richTextBoxDetails.AppendText("\r\nSelect a contact to begin.");
             }
             else
             {
-                richTextBox1.AppendText("\r\nYour iPod contains no contacts.\r\n");
-                richTextBox1.AppendText("Use one of the following options to add your first Contact to your iPod...\r\n\r\n");
-                richTextBox1.AppendText("- Enter Contact details manually by pressing the 'Add' button.\r\n");
-                richTextBox1.AppendText("- Add details from a vCard file by pressing the 'Import vCard' button.\r\n");
-                richTextBox1.AppendText("- Import your Contacts from Outlook by pressing the 'Outlook' button.\r\n");
-                richTextBox1.AppendText("\r\n\r\nGet more information by pressing the 'Help' button.");
+                richTextBoxDetails.AppendText("\r\nYour iPod contains no contacts.\r\n");
+                richTextBoxDetails.AppendText("Use one of the following options to add your first Contact to your iPod...\r\n\r\n");
+                richTextBoxDetails.AppendText("- Enter Contact details manually by pressing the 'Add' button.\r\n");
+                richTextBoxDetails.AppendText("- Add details from a vCard file by pressing the 'Import vCard' button.\r\n");
+                richTextBoxDetails.AppendText("- Import your Contacts from Outlook by pressing the 'Outlook' button.\r\n");
+                richTextBoxDetails.AppendText("\r\n\r\nGet more information by pressing the 'Help' button.");
             }
-            richTextBox1.SelectionColor = Color.Black;
+            richTextBoxDetails.SelectionColor = Color.Black;
 
 			pictureBoxPhone.Visible = true;
 		}
@@ -526,7 +526,7 @@ namespace dalrotix
 				return;
 			}
 
-			richTextBox1.ForeColor = Color.Black;
+			richTextBoxDetails.ForeColor = Color.Black;
 
 			// With several items selected, the details and the Export state come from the first
 			// selected item only.
@@ -584,7 +584,7 @@ namespace dalrotix
 			}
 			else
 			{
-                richTextBox1.Clear();
+                richTextBoxDetails.Clear();
 				// The card bitmap goes in by way of the clipboard, which replaces whatever the
 				// user had copied. Paste only inserts while ReadOnly is off, so it is lifted just
 				// for the paste and then restored.
@@ -592,27 +592,27 @@ namespace dalrotix
 
 				DataFormats.Format format = DataFormats.GetFormat(DataFormats.Bitmap);
 
-				richTextBox1.ReadOnly = false;
-				if (richTextBox1.CanPaste(format))
-					richTextBox1.Paste(format);
-				richTextBox1.ReadOnly = true;
+				richTextBoxDetails.ReadOnly = false;
+				if (richTextBoxDetails.CanPaste(format))
+					richTextBoxDetails.Paste(format);
+				richTextBoxDetails.ReadOnly = true;
 
-				richTextBox1.AppendText("\r\n");
+				richTextBoxDetails.AppendText("\r\n");
 
 				Font bFont = new Font(this.Font.FontFamily, 8, FontStyle.Bold);
 				Font rFont = new Font(this.Font.FontFamily, 8, FontStyle.Regular);
-				richTextBox1.Font = rFont;
+				richTextBoxDetails.Font = rFont;
 
-				richTextBox1.Font = new Font(this.Font.FontFamily, 11, FontStyle.Bold);
-				richTextBox1.AppendText(GetCardName(ref currentvCard));
-				richTextBox1.AppendText("\r\n");
+				richTextBoxDetails.Font = new Font(this.Font.FontFamily, 11, FontStyle.Bold);
+				richTextBoxDetails.AppendText(GetCardName(ref currentvCard));
+				richTextBoxDetails.AppendText("\r\n");
 				
-				richTextBox1.SelectionFont = rFont;
+				richTextBoxDetails.SelectionFont = rFont;
 		
 				if(currentvCard.TITLE != null && currentvCard.TITLE != "")
 				{
-					richTextBox1.SelectionFont = rFont;
-					richTextBox1.AppendText(currentvCard.TITLE + "\r\n"); // This is the position in the company, not the qualifications...
+					richTextBoxDetails.SelectionFont = rFont;
+					richTextBoxDetails.AppendText(currentvCard.TITLE + "\r\n"); // This is the position in the company, not the qualifications...
 				}
 
 				if(currentvCard.ORG != null)
@@ -623,8 +623,8 @@ namespace dalrotix
 						{
 							if(orgItem != "")
 							{
-								richTextBox1.SelectionFont = rFont;
-								richTextBox1.AppendText(orgItem);
+								richTextBoxDetails.SelectionFont = rFont;
+								richTextBoxDetails.AppendText(orgItem);
 							}
 						}
 					}
@@ -633,7 +633,7 @@ namespace dalrotix
 					}
 				}
 				
-				richTextBox1.AppendText("\r\n\r\n");
+				richTextBoxDetails.AppendText("\r\n\r\n");
 
 				// Telephone Record(s)
 				//   - Location Type (work/home/other/preferred)
@@ -644,70 +644,70 @@ namespace dalrotix
 				//   - Is Pager ?
 				if(currentvCard.TEL != null && currentvCard.TEL.Count != 0)
 				{
-					richTextBox1.SelectionFont = bFont;
-					richTextBox1.AppendText("Telephone\r\n");
-					richTextBox1.SelectionFont = rFont;
+					richTextBoxDetails.SelectionFont = bFont;
+					richTextBoxDetails.AppendText("Telephone\r\n");
+					richTextBoxDetails.SelectionFont = rFont;
 
 					// The TEL field may appear multiple times, one for each TEL number...
 					foreach(zalrador.vcard.TEL_Definition tel in currentvCard.TEL)
 					{
-						richTextBox1.SelectionFont = rFont;
-						richTextBox1.AppendText("\t");
+						richTextBoxDetails.SelectionFont = rFont;
+						richTextBoxDetails.AppendText("\t");
                         if (tel.LocationType != 0)
-						    richTextBox1.AppendText(tel.LocationType.ToString() + " "); 
+						    richTextBoxDetails.AppendText(tel.LocationType.ToString() + " "); 
 
 						// Add Telephone Type...
 						if(tel.IsCell) 
 						{
-							richTextBox1.AppendText("mobile: ");
+							richTextBoxDetails.AppendText("mobile: ");
 						}
 						else if(tel.IsFax)
 						{
-							richTextBox1.AppendText("fax: ");
+							richTextBoxDetails.AppendText("fax: ");
 						}
 						else if(tel.IsPager)
 						{
-							richTextBox1.AppendText("pager: ");
+							richTextBoxDetails.AppendText("pager: ");
 						}
 						else if(tel.IsModem)
 						{
-							richTextBox1.AppendText("modem: ");
+							richTextBoxDetails.AppendText("modem: ");
 						}
 						else
 						{
-							richTextBox1.AppendText(": ");
+							richTextBoxDetails.AppendText(": ");
 						}
 
 						// ...and number ;-)
-						richTextBox1.AppendText(tel.TelephoneNumber.ToString() + "\r\n");
+						richTextBoxDetails.AppendText(tel.TelephoneNumber.ToString() + "\r\n");
 					}
-					richTextBox1.AppendText("\r\n");
+					richTextBoxDetails.AppendText("\r\n");
 				}
 
 				// E-mail record(s)
 				if(currentvCard.EMAIL != null && currentvCard.EMAIL.Count != 0)
 				{
-					richTextBox1.SelectionFont = bFont;
-					richTextBox1.AppendText("E-Mail\r\n");
-					richTextBox1.SelectionFont = rFont;
+					richTextBoxDetails.SelectionFont = bFont;
+					richTextBoxDetails.AppendText("E-Mail\r\n");
+					richTextBoxDetails.SelectionFont = rFont;
 
 					foreach(zalrador.vcard.EMAIL_Definition email in currentvCard.EMAIL)
 					{
-						richTextBox1.SelectionFont = rFont;
-						richTextBox1.AppendText("\t" + email.EmailAddress + "\r\n");
+						richTextBoxDetails.SelectionFont = rFont;
+						richTextBoxDetails.AppendText("\t" + email.EmailAddress + "\r\n");
 					}
-					richTextBox1.AppendText("\r\n");
+					richTextBoxDetails.AppendText("\r\n");
 				}
 
 				// URL
 				if(currentvCard.URL != null && currentvCard.URL != "")
 				{
-					richTextBox1.SelectionFont = bFont;
-					richTextBox1.AppendText("Web\r\n");
-					richTextBox1.SelectionFont = rFont;
+					richTextBoxDetails.SelectionFont = bFont;
+					richTextBoxDetails.AppendText("Web\r\n");
+					richTextBoxDetails.SelectionFont = rFont;
 					
-					richTextBox1.AppendText("\t" + currentvCard.URL + "\r\n");
-					richTextBox1.AppendText("\r\n");
+					richTextBoxDetails.AppendText("\t" + currentvCard.URL + "\r\n");
+					richTextBoxDetails.AppendText("\r\n");
 				}
 
 				// Address record(s)
@@ -716,76 +716,76 @@ namespace dalrotix
 					// Each address may also have an associated 'Location Type'...
 					foreach(zalrador.vcard.ADR_Definition adr in currentvCard.ADR)
 					{
-						richTextBox1.SelectionFont = bFont;
-						richTextBox1.AppendText(adr.LocationType.ToString().ToUpper() + " Address\r\n");
-						richTextBox1.SelectionFont = rFont;
+						richTextBoxDetails.SelectionFont = bFont;
+						richTextBoxDetails.AppendText(adr.LocationType.ToString().ToUpper() + " Address\r\n");
+						richTextBoxDetails.SelectionFont = rFont;
 
 						if(adr.ExtendedAddress != null && adr.ExtendedAddress != "")
 						{
-							richTextBox1.SelectionFont = rFont;
-							richTextBox1.AppendText("\t" + adr.ExtendedAddress + "\r\n");
+							richTextBoxDetails.SelectionFont = rFont;
+							richTextBoxDetails.AppendText("\t" + adr.ExtendedAddress + "\r\n");
 						}
 						if(adr.POBox != null && adr.POBox != "")
 						{
-							richTextBox1.SelectionFont = rFont;
-							richTextBox1.AppendText("\t" + adr.POBox + "\r\n");
+							richTextBoxDetails.SelectionFont = rFont;
+							richTextBoxDetails.AppendText("\t" + adr.POBox + "\r\n");
 						}
 						if(adr.StreetAddress != null && adr.StreetAddress != "")
 						{
-							richTextBox1.SelectionFont = rFont;
+							richTextBoxDetails.SelectionFont = rFont;
 							// Commas in the street line are shown as line breaks, so "1 High
 							// St,Flat 2" shows as two indented lines.
-							richTextBox1.AppendText("\t" + adr.StreetAddress.Replace("\r\n", "\r\n\t").Replace(",", "\r\n\t") + "\r\n");
+							richTextBoxDetails.AppendText("\t" + adr.StreetAddress.Replace("\r\n", "\r\n\t").Replace(",", "\r\n\t") + "\r\n");
 						}
 						if(adr.Locality != null && adr.Locality != "")
 						{
-							richTextBox1.SelectionFont = rFont;
-							richTextBox1.AppendText("\t" + adr.Locality + "\r\n");
+							richTextBoxDetails.SelectionFont = rFont;
+							richTextBoxDetails.AppendText("\t" + adr.Locality + "\r\n");
 						}
 						if(adr.Region != null && adr.Region != "")
 						{
-							richTextBox1.SelectionFont = rFont;
-							richTextBox1.AppendText("\t" + adr.Region + "\r\n");
+							richTextBoxDetails.SelectionFont = rFont;
+							richTextBoxDetails.AppendText("\t" + adr.Region + "\r\n");
 						}
 						if(adr.Country != null && adr.Country != "")
 						{
-							richTextBox1.SelectionFont = rFont;
-							richTextBox1.AppendText("\t" + adr.Country + "\r\n");
+							richTextBoxDetails.SelectionFont = rFont;
+							richTextBoxDetails.AppendText("\t" + adr.Country + "\r\n");
 						}
 						if(adr.PostCode != null && adr.PostCode != "")
 						{
-							richTextBox1.SelectionFont = rFont;
-							richTextBox1.AppendText("\t" + adr.PostCode + "\r\n");
+							richTextBoxDetails.SelectionFont = rFont;
+							richTextBoxDetails.AppendText("\t" + adr.PostCode + "\r\n");
 						}
-						richTextBox1.AppendText("\r\n");
+						richTextBoxDetails.AppendText("\r\n");
 					}
 				}
 
 				// Categories
 				if(currentvCard.CATEGORIES != null && currentvCard.CATEGORIES.Count != 0)
 				{
-					richTextBox1.SelectionFont = bFont;
-					richTextBox1.AppendText("categories:\t");
+					richTextBoxDetails.SelectionFont = bFont;
+					richTextBoxDetails.AppendText("categories:\t");
 					foreach(string category in currentvCard.CATEGORIES)
 					{
-						richTextBox1.SelectionFont = rFont;
-						richTextBox1.AppendText(category + "\r\n\t\t");
+						richTextBoxDetails.SelectionFont = rFont;
+						richTextBoxDetails.AppendText(category + "\r\n\t\t");
 					}
 
-					richTextBox1.AppendText("\r\n");
+					richTextBoxDetails.AppendText("\r\n");
 				}
 
 				// Note
 				if(currentvCard.NOTE != null && currentvCard.NOTE != "")
 				{
-					richTextBox1.SelectionFont = bFont;
-					richTextBox1.AppendText("Note:\r\n");
-					richTextBox1.SelectionFont = rFont;
+					richTextBoxDetails.SelectionFont = bFont;
+					richTextBoxDetails.AppendText("Note:\r\n");
+					richTextBoxDetails.SelectionFont = rFont;
 					
-					richTextBox1.AppendText(currentvCard.NOTE + "\r\n");
+					richTextBoxDetails.AppendText(currentvCard.NOTE + "\r\n");
 				}
                 
-                richTextBox1.Refresh();
+                richTextBoxDetails.Refresh();
 			}
 		}
 		#region vCard Import/Export
@@ -1154,7 +1154,7 @@ namespace dalrotix
 		}
 		#endregion
 
-		private void richTextBox1_LinkClicked(object sender, System.Windows.Forms.LinkClickedEventArgs e)
+		private void richTextBoxDetails_LinkClicked(object sender, System.Windows.Forms.LinkClickedEventArgs e)
 		{ 
 			// ...isn't your browser application wonderful? 
 			// ...it can handle email addresses, web addresses, and even newsgroups :)
@@ -1247,14 +1247,14 @@ namespace dalrotix
                 SuspendLayout();
                 addContact = new AddContact();
 
-                addContact.Top = richTextBox1.Top;
+                addContact.Top = richTextBoxDetails.Top;
                 addContact.Left = listViewContacts.Left;
                 // The pane starts at the left edge of the list and ends at the right edge of the
                 // detail box, which covers the list, the splitter and the details.
-                addContact.Width = richTextBox1.Right; 
+                addContact.Width = richTextBoxDetails.Right; 
                 // Its height covers the detail area plus the bottom bar, so the pane hides the
                 // buttons while it is open.
-                addContact.Height = panelBottomBar.Height + richTextBox1.Height;
+                addContact.Height = panelBottomBar.Height + richTextBoxDetails.Height;
                 addContact.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Bottom | AnchorStyles.Right;
                 addContact.OnAddContactCancelled += new AddContact.AddContactCancelledDelegate(this.addContact_OnAddContactCancelled);
                 addContact.OnAddContactComplete += new AddContact.AddContactCompleteDelegate(this.addContact_OnAddContactComplete);
@@ -1277,13 +1277,13 @@ namespace dalrotix
             {
                 SuspendLayout();
                 impOutlook = new AddbkOutlook(_isDemo, vcfFolder);
-                impOutlook.Top = richTextBox1.Top;
+                impOutlook.Top = richTextBoxDetails.Top;
                 impOutlook.Left = listViewContacts.Left;
 
                 // The sum of the list, splitter and detail widths spans the same area as the edit
                 // pane.
-                impOutlook.Width = listViewContacts.Width + richTextBox1.Width + splitter1.Width;
-                impOutlook.Height = panelBottomBar.Height + richTextBox1.Height;
+                impOutlook.Width = listViewContacts.Width + richTextBoxDetails.Width + splitter1.Width;
+                impOutlook.Height = panelBottomBar.Height + richTextBoxDetails.Height;
                 impOutlook.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Bottom | AnchorStyles.Right;
 
                 impOutlook.OnOutlookSelectionComplete += new dalrotix.AddbkOutlook.OutlookSelectionComplete(impOutlook_OnOutlookSelectionComplete);

@@ -16,7 +16,7 @@ namespace dalrotix
 		private System.Windows.Forms.TextBox textBoxSavePath;
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.Button buttonOptionsOk;
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button buttonBrowse;
 		private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog;
 		private string _savePath;
 		private bool _scanningDrives;
@@ -84,7 +84,7 @@ namespace dalrotix
 			this.textBoxSavePath = new System.Windows.Forms.TextBox();
 			this.label2 = new System.Windows.Forms.Label();
 			this.buttonOptionsOk = new System.Windows.Forms.Button();
-			this.button1 = new System.Windows.Forms.Button();
+			this.buttonBrowse = new System.Windows.Forms.Button();
 			this.folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
 			this.trackBarVolume = new System.Windows.Forms.TrackBar();
 			this.groupBoxVolume = new System.Windows.Forms.GroupBox();
@@ -129,15 +129,15 @@ namespace dalrotix
 			this.buttonOptionsOk.Text = "OK";
 			this.buttonOptionsOk.Click += new System.EventHandler(this.buttonOptionsOk_Click);
 			// 
-			// button1
+			// buttonBrowse
 			// 
-			this.button1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			this.button1.Location = new System.Drawing.Point(240, 32);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(32, 20);
-			this.button1.TabIndex = 5;
-			this.button1.Text = "...";
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.buttonBrowse.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+			this.buttonBrowse.Location = new System.Drawing.Point(240, 32);
+			this.buttonBrowse.Name = "buttonBrowse";
+			this.buttonBrowse.Size = new System.Drawing.Size(32, 20);
+			this.buttonBrowse.TabIndex = 5;
+			this.buttonBrowse.Text = "...";
+			this.buttonBrowse.Click += new System.EventHandler(this.buttonBrowse_Click);
 			// 
 			// trackBarVolume
 			// 
@@ -245,7 +245,7 @@ namespace dalrotix
 			this.Controls.Add(this.checkBoxAskITunes);
 			this.Controls.Add(this.textBoxSavePath);
 			this.Controls.Add(this.groupBoxVolume);
-			this.Controls.Add(this.button1);
+			this.Controls.Add(this.buttonBrowse);
 			this.Controls.Add(this.buttonOptionsOk);
 			this.Controls.Add(this.label2);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
@@ -310,7 +310,7 @@ namespace dalrotix
 		/// </summary>
 		/// <param flag="sender">The sender object.</param>
 		/// <param flag="e">The arguements.</param>
-		private void button1_Click(object sender, System.EventArgs e)
+		private void buttonBrowse_Click(object sender, System.EventArgs e)
 		{
 			// Check the return type.
 			if( folderBrowserDialog.ShowDialog( this ) == DialogResult.OK )

@@ -104,8 +104,8 @@ namespace dalrotix
 		private PictureBox pictureBoxITunes;
 		private ToolTip toolTip;
 		private Label labelDemo;
-		private ListBox listBox2;
-		private ListBox listBox1;
+		private ListBox listBoxAlbums;
+		private ListBox listBoxArtists;
 		private Label label1;
 		private Panel panelArtist;
 		private ColumnHeader fileSize;
@@ -396,11 +396,11 @@ namespace dalrotix
 			this.splitterHorizontal = new System.Windows.Forms.Splitter();
 			this.panelArtistAndAlbum = new System.Windows.Forms.Panel();
 			this.panelAlbums = new System.Windows.Forms.Panel();
-			this.listBox2 = new System.Windows.Forms.ListBox();
+			this.listBoxAlbums = new System.Windows.Forms.ListBox();
 			this.label2 = new System.Windows.Forms.Label();
 			this.splitterVertical = new System.Windows.Forms.Splitter();
 			this.panelArtist = new System.Windows.Forms.Panel();
-			this.listBox1 = new System.Windows.Forms.ListBox();
+			this.listBoxArtists = new System.Windows.Forms.ListBox();
 			this.label1 = new System.Windows.Forms.Label();
 			this.listViewPlaylists = new System.Windows.Forms.ListView();
 			this.columnHeaderPlaylist = new System.Windows.Forms.ColumnHeader();
@@ -475,9 +475,9 @@ namespace dalrotix
 			this.listViewSongs.SmallImageList = this.imageListFileTypes;
 			this.listViewSongs.TabIndex = 3;
 			this.listViewSongs.View = System.Windows.Forms.View.Details;
-			this.listViewSongs.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listBox1_KeyDown);
+			this.listViewSongs.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listBoxArtists_KeyDown);
 			this.listViewSongs.DoubleClick += new System.EventHandler(this.listViewSongs_DoubleClick);
-			this.listViewSongs.KeyUp += new System.Windows.Forms.KeyEventHandler(this.listBox1_KeyUp);
+			this.listViewSongs.KeyUp += new System.Windows.Forms.KeyEventHandler(this.listBoxArtists_KeyUp);
 			this.listViewSongs.SelectedIndexChanged += new System.EventHandler(this.listViewSongs_SelectedIndexChanged);
 			// 
 			// columnSongName
@@ -665,7 +665,7 @@ namespace dalrotix
 			// 
 			this.panelAlbums.BackColor = System.Drawing.Color.Transparent;
 			this.panelAlbums.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("panelAlbums.BackgroundImage")));
-			this.panelAlbums.Controls.Add(this.listBox2);
+			this.panelAlbums.Controls.Add(this.listBoxAlbums);
 			this.panelAlbums.Controls.Add(this.label2);
 			this.panelAlbums.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.panelAlbums.Location = new System.Drawing.Point(235, 0);
@@ -673,19 +673,19 @@ namespace dalrotix
 			this.panelAlbums.Size = new System.Drawing.Size(271, 163);
 			this.panelAlbums.TabIndex = 2;
 			// 
-			// listBox2
+			// listBoxAlbums
 			// 
-			this.listBox2.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.listBox2.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.listBox2.IntegralHeight = false;
-			this.listBox2.Location = new System.Drawing.Point(0, 16);
-			this.listBox2.Name = "listBox2";
-			this.listBox2.SelectionMode = System.Windows.Forms.SelectionMode.MultiExtended;
-			this.listBox2.Size = new System.Drawing.Size(271, 147);
-			this.listBox2.TabIndex = 1;
-			this.listBox2.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listBox1_KeyDown);
-			this.listBox2.KeyUp += new System.Windows.Forms.KeyEventHandler(this.listBox1_KeyUp);
-			this.listBox2.SelectedIndexChanged += new System.EventHandler(this.listBox2_SelectedIndexChanged);
+			this.listBoxAlbums.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.listBoxAlbums.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.listBoxAlbums.IntegralHeight = false;
+			this.listBoxAlbums.Location = new System.Drawing.Point(0, 16);
+			this.listBoxAlbums.Name = "listBoxAlbums";
+			this.listBoxAlbums.SelectionMode = System.Windows.Forms.SelectionMode.MultiExtended;
+			this.listBoxAlbums.Size = new System.Drawing.Size(271, 147);
+			this.listBoxAlbums.TabIndex = 1;
+			this.listBoxAlbums.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listBoxArtists_KeyDown);
+			this.listBoxAlbums.KeyUp += new System.Windows.Forms.KeyEventHandler(this.listBoxArtists_KeyUp);
+			this.listBoxAlbums.SelectedIndexChanged += new System.EventHandler(this.listBoxAlbums_SelectedIndexChanged);
 			// 
 			// label2
 			// 
@@ -711,7 +711,7 @@ namespace dalrotix
 			// 
 			this.panelArtist.BackColor = System.Drawing.Color.Transparent;
 			this.panelArtist.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("panelArtist.BackgroundImage")));
-			this.panelArtist.Controls.Add(this.listBox1);
+			this.panelArtist.Controls.Add(this.listBoxArtists);
 			this.panelArtist.Controls.Add(this.label1);
 			this.panelArtist.Dock = System.Windows.Forms.DockStyle.Left;
 			this.panelArtist.Location = new System.Drawing.Point(0, 0);
@@ -719,19 +719,19 @@ namespace dalrotix
 			this.panelArtist.Size = new System.Drawing.Size(232, 163);
 			this.panelArtist.TabIndex = 0;
 			// 
-			// listBox1
+			// listBoxArtists
 			// 
-			this.listBox1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.listBox1.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.listBox1.IntegralHeight = false;
-			this.listBox1.Location = new System.Drawing.Point(0, 16);
-			this.listBox1.Name = "listBox1";
-			this.listBox1.SelectionMode = System.Windows.Forms.SelectionMode.MultiExtended;
-			this.listBox1.Size = new System.Drawing.Size(232, 147);
-			this.listBox1.TabIndex = 1;
-			this.listBox1.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listBox1_KeyDown);
-			this.listBox1.KeyUp += new System.Windows.Forms.KeyEventHandler(this.listBox1_KeyUp);
-			this.listBox1.SelectedIndexChanged += new System.EventHandler(this.listBox1_SelectedIndexChanged);
+			this.listBoxArtists.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.listBoxArtists.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.listBoxArtists.IntegralHeight = false;
+			this.listBoxArtists.Location = new System.Drawing.Point(0, 16);
+			this.listBoxArtists.Name = "listBoxArtists";
+			this.listBoxArtists.SelectionMode = System.Windows.Forms.SelectionMode.MultiExtended;
+			this.listBoxArtists.Size = new System.Drawing.Size(232, 147);
+			this.listBoxArtists.TabIndex = 1;
+			this.listBoxArtists.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listBoxArtists_KeyDown);
+			this.listBoxArtists.KeyUp += new System.Windows.Forms.KeyEventHandler(this.listBoxArtists_KeyUp);
+			this.listBoxArtists.SelectedIndexChanged += new System.EventHandler(this.listBoxArtists_SelectedIndexChanged);
 			// 
 			// label1
 			// 
@@ -759,9 +759,9 @@ namespace dalrotix
 			this.listViewPlaylists.SmallImageList = this.imageListPlaylist;
 			this.listViewPlaylists.TabIndex = 2;
 			this.listViewPlaylists.View = System.Windows.Forms.View.List;
-			this.listViewPlaylists.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listBox1_KeyDown);
+			this.listViewPlaylists.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listBoxArtists_KeyDown);
 			this.listViewPlaylists.Click += new System.EventHandler(this.listViewPlaylists_Click);
-			this.listViewPlaylists.KeyUp += new System.Windows.Forms.KeyEventHandler(this.listBox1_KeyUp);
+			this.listViewPlaylists.KeyUp += new System.Windows.Forms.KeyEventHandler(this.listBoxArtists_KeyUp);
 			// 
 			// columnHeaderPlaylist
 			// 
@@ -1265,21 +1265,21 @@ namespace dalrotix
 		
 		private void InitialListDisplay()
 		{
-            listBox1.Items.AddRange(iTunesDB.ListArtists().ToArray());
+            listBoxArtists.Items.AddRange(iTunesDB.ListArtists().ToArray());
 
-            // The artists are already in listBox1 by this point. On failure, the "All" row and the
+            // The artists are already in listBoxArtists by this point. On failure, the "All" row and the
             // playlists are not added.
             if (!CheckAndDisplayiPodStatus()) return;
 
-            if (listBox1.Items.Count > 0)
+            if (listBoxArtists.Items.Count > 0)
             {
             
                 ListViewItem lviLibrary = new ListViewItem("Library", 1);
                 listViewPlaylists.Items.Add(lviLibrary);
                 // The "All" row is inserted after counting, so the count leaves it out. For
-                // example, 12 artists give "All (12 Artists)". Index 0 of listBox1 means "all
+                // example, 12 artists give "All (12 Artists)". Index 0 of listBoxArtists means "all
                 // artists" throughout this form.
-                listBox1.Items.Insert(0, "All (" + listBox1.Items.Count.ToString() + " Artists)");
+                listBoxArtists.Items.Insert(0, "All (" + listBoxArtists.Items.Count.ToString() + " Artists)");
                 labelStatus.Text = "";
                 listViewPlaylists.Columns[0].Width = listViewPlaylists.Width - 10;
 
@@ -1303,8 +1303,8 @@ namespace dalrotix
 
             }
 
-			if (iTunesDB.iPodStillConnected() && listBox1.Items.Count!=0)
-				listBox1.SelectedIndex = 0;
+			if (iTunesDB.iPodStillConnected() && listBoxArtists.Items.Count!=0)
+				listBoxArtists.SelectedIndex = 0;
 
 			panelCurrentlyPlaying.Visible = false;
 			timeSlider.Visible = true;
@@ -1313,49 +1313,49 @@ namespace dalrotix
 
 		private void ClearAllLists()
 		{
-			listBox1.Items.Clear();
-			listBox2.Items.Clear();
+			listBoxArtists.Items.Clear();
+			listBoxAlbums.Items.Clear();
 			listViewPlaylists.Items.Clear();
 			listViewSongs.Items.Clear();
 		}
 
-		private void listBox1_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void listBoxArtists_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			this.Cursor = Cursors.WaitCursor;
-			listBox2.Items.Clear();
+			listBoxAlbums.Items.Clear();
 
 			ArrayList artists = new ArrayList();
 			ArrayList albums = new ArrayList();
 			_songsToList.Clear();
 			
-			if (listBox1.SelectedIndices.Contains(0))
+			if (listBoxArtists.SelectedIndices.Contains(0))
 			{
 				albums.AddRange(iTunesDB.ListAlbumsByArtist(null));
 				_songsToList.AddRange(iTunesDB.ListTracksWithDetail(null,null));
 			}
 			else
 			{
-				artists.AddRange(listBox1.SelectedItems);
-				foreach (object o in listBox1.SelectedItems)
+				artists.AddRange(listBoxArtists.SelectedItems);
+				foreach (object o in listBoxArtists.SelectedItems)
 				{
 					albums.AddRange(iTunesDB.ListAlbumsByArtist(o.ToString()));
 					_songsToList.AddRange(iTunesDB.ListTracksWithDetail(null,o.ToString()));
 				}
 			}
 
-			if (listBox1.SelectedIndex==0 && _isPlaylist==false )
+			if (listBoxArtists.SelectedIndex==0 && _isPlaylist==false )
 				_isAllArtists = true;
 			else
 				_isAllArtists = false;
 
 
 			
-			listBox2.Items.AddRange(albums.ToArray());
-			listBox2.Items.Insert(0, "All (" + albums.Count.ToString() + " Albums)");
+			listBoxAlbums.Items.AddRange(albums.ToArray());
+			listBoxAlbums.Items.Insert(0, "All (" + albums.Count.ToString() + " Albums)");
 
 
-			if (listBox1.SelectedItems.Contains(0))
-				listBox2.SelectedItem = 0;
+			if (listBoxArtists.SelectedItems.Contains(0))
+				listBoxAlbums.SelectedItem = 0;
 			else
 				UpdateSongList();
 
@@ -1366,7 +1366,7 @@ namespace dalrotix
 
 		}
 
-		private void listBox2_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void listBoxAlbums_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			this.Cursor = Cursors.WaitCursor;
 		
@@ -1376,10 +1376,10 @@ namespace dalrotix
 			_songsToList.Clear();
 
 			ArrayList artists = new ArrayList();
-			if (listBox1.SelectedIndices.Contains(0))
-				artists.AddRange(listBox1.Items);
+			if (listBoxArtists.SelectedIndices.Contains(0))
+				artists.AddRange(listBoxArtists.Items);
 			else
-				artists.AddRange(listBox1.SelectedItems);
+				artists.AddRange(listBoxArtists.SelectedItems);
 
 			_songsToList = new ArrayList();
 			
@@ -1387,9 +1387,9 @@ namespace dalrotix
             // The album "All" row, or no album selection at all, lists every track of the chosen
             // artists. Otherwise tracks are fetched for each selected album with each chosen
             // artist.
-            if (listBox2.SelectedIndices.Contains(0) || listBox2.SelectedItems.Count == 0)
+            if (listBoxAlbums.SelectedIndices.Contains(0) || listBoxAlbums.SelectedItems.Count == 0)
             {
-                if (listBox1.SelectedIndices.Contains(0))
+                if (listBoxArtists.SelectedIndices.Contains(0))
                 {
                     _isAllArtists = true;
                     _songsToList.AddRange(iTunesDB.ListTracksWithDetail(null, null));
@@ -1405,7 +1405,7 @@ namespace dalrotix
             else
             {
                 _isAllArtists = false;
-                foreach (object album in listBox2.SelectedItems)
+                foreach (object album in listBoxAlbums.SelectedItems)
                 {
                     foreach (string artist in artists)
                     {
@@ -2492,7 +2492,7 @@ namespace dalrotix
 		/// <summary>
 		/// Space and F1 show the hover image on key down and act on key up, as a mouse click would.
 		/// </summary>
-		private void listBox1_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+		private void listBoxArtists_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
 			if (e.KeyCode == Keys.Space )
 			{
@@ -2504,7 +2504,7 @@ namespace dalrotix
 			}
 		}
 
-		private void listBox1_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
+		private void listBoxArtists_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
 			if (e.KeyCode == Keys.Space )
 			{
@@ -3112,7 +3112,7 @@ namespace dalrotix
 				if (!_searchBar.Visible)
 				{
 					DisplayArtistAlbumLists();
-					listBox2_SelectedIndexChanged(this, new EventArgs());
+					listBoxAlbums_SelectedIndexChanged(this, new EventArgs());
 				}
 				else
 				{
@@ -3213,7 +3213,7 @@ namespace dalrotix
 			{
 				pictureBoxSearch.Image = search;
 				DisplayArtistAlbumLists();
-				listBox2_SelectedIndexChanged(this, new EventArgs());
+				listBoxAlbums_SelectedIndexChanged(this, new EventArgs());
 			}
 		}
 
@@ -3341,7 +3341,7 @@ namespace dalrotix
                 ControlPanelButtonsiPodPresent();
 				// select all
 				if (iTunesDB.iPodStillConnected())
-					listBox1.SelectedIndex= 0;
+					listBoxArtists.SelectedIndex= 0;
 				labelStatus.Text = "iPod Information Updated.";
 				labelStatus.Refresh();
                 if (noipod != null)

@@ -21,7 +21,7 @@ namespace dalrotix
 		private int _noteIndexSelected;
 		private System.Windows.Forms.Panel panelNoteList;
 		private System.Windows.Forms.Splitter splitter1;
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button buttonNoteDelete;
 		private System.Windows.Forms.ListView listViewNotes;
 		private System.Windows.Forms.ColumnHeader columnHeaderName;
 		private System.Windows.Forms.Timer timerInvalidRenameCorrection;
@@ -63,7 +63,7 @@ namespace dalrotix
 			toolTip1.SetToolTip(this.buttonNoteAdd,"Create new Note");
 			toolTip1.SetToolTip(this.buttonSave,"Save note to iPod");
 			toolTip1.SetToolTip(this.buttonBarOutlook,"Import Notes from Microsoft Outlook");
-			toolTip1.SetToolTip(this.button1,"Delete Selected Note");
+			toolTip1.SetToolTip(this.buttonNoteDelete,"Delete Selected Note");
 			this.BackgroundImage = new Bitmap(this.GetType(),"metal.bmp");
 			_notes = new ArrayList();
 			_isRenaming = false;
@@ -110,7 +110,7 @@ namespace dalrotix
 			this.menuItem1 = new System.Windows.Forms.MenuItem();
 			this.menuItemDeleteNote = new System.Windows.Forms.MenuItem();
 			this.imageListNotes = new System.Windows.Forms.ImageList(this.components);
-			this.button1 = new System.Windows.Forms.Button();
+			this.buttonNoteDelete = new System.Windows.Forms.Button();
 			this.splitter1 = new System.Windows.Forms.Splitter();
 			this.timerInvalidRenameCorrection = new System.Windows.Forms.Timer(this.components);
 			this.labelStatus = new System.Windows.Forms.Label();
@@ -202,22 +202,22 @@ namespace dalrotix
 			this.imageListNotes.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListNotes.ImageStream")));
 			this.imageListNotes.TransparentColor = System.Drawing.Color.Transparent;
 			// 
-			// button1
+			// buttonNoteDelete
 			// 
-			this.button1.BackColor = System.Drawing.Color.LightGray;
-			this.button1.Cursor = System.Windows.Forms.Cursors.Hand;
-			this.button1.Enabled = false;
-			this.button1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			this.button1.Image = ((System.Drawing.Image)(resources.GetObject("button1.Image")));
-			this.button1.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-			this.button1.Location = new System.Drawing.Point(80, 4);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(64, 24);
-			this.button1.TabIndex = 1;
-			this.button1.TabStop = false;
-			this.button1.Text = "Delete";
-			this.button1.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.buttonNoteDelete.BackColor = System.Drawing.Color.LightGray;
+			this.buttonNoteDelete.Cursor = System.Windows.Forms.Cursors.Hand;
+			this.buttonNoteDelete.Enabled = false;
+			this.buttonNoteDelete.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+			this.buttonNoteDelete.Image = ((System.Drawing.Image)(resources.GetObject("buttonNoteDelete.Image")));
+			this.buttonNoteDelete.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.buttonNoteDelete.Location = new System.Drawing.Point(80, 4);
+			this.buttonNoteDelete.Name = "buttonNoteDelete";
+			this.buttonNoteDelete.Size = new System.Drawing.Size(64, 24);
+			this.buttonNoteDelete.TabIndex = 1;
+			this.buttonNoteDelete.TabStop = false;
+			this.buttonNoteDelete.Text = "Delete";
+			this.buttonNoteDelete.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+			this.buttonNoteDelete.Click += new System.EventHandler(this.buttonNoteDelete_Click);
 			// 
 			// splitter1
 			// 
@@ -314,7 +314,7 @@ namespace dalrotix
 			this.panelBottomBar.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("panelBottomBar.BackgroundImage")));
 			this.panelBottomBar.Controls.Add(this.buttonBarOutlook);
 			this.panelBottomBar.Controls.Add(this.buttonNoteAdd);
-			this.panelBottomBar.Controls.Add(this.button1);
+			this.panelBottomBar.Controls.Add(this.buttonNoteDelete);
 			this.panelBottomBar.Controls.Add(this.buttonSave);
 			this.panelBottomBar.Controls.Add(this.labelStatus);
 			this.panelBottomBar.Dock = System.Windows.Forms.DockStyle.Bottom;
@@ -629,7 +629,7 @@ namespace dalrotix
 			listViewNotes.Items[(itAt)].BeginEdit();
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void buttonNoteDelete_Click(object sender, System.EventArgs e)
 		{
 			if (listViewNotes.SelectedItems.Count == 0)
 				return;
@@ -666,7 +666,7 @@ namespace dalrotix
 				}
 			}
 			
-			button1.Enabled = false;
+			buttonNoteDelete.Enabled = false;
 			buttonSave.Enabled = false;
 		}
 
@@ -685,13 +685,13 @@ namespace dalrotix
 			if (listViewNotes.SelectedItems.Count == 0) //this can happen if the user hammers the keyboard too fast
 			{
 				this.ShowNoteGraphic("\r\n  Select a note from the list to view or edit a note.\r\n  Click Add Note to create a new note on your iPod.");
-				button1.Enabled = false;
+				buttonNoteDelete.Enabled = false;
 				buttonSave.Enabled = false;
 				this.Cursor = Cursors.Default;
 				return;
 			}
 
-			button1.Enabled = true;
+			buttonNoteDelete.Enabled = true;
 			this.ClearNoteGraphic();
 			textBoxNote.Enabled = true;
 			this._noteSelected = listViewNotes.SelectedItems[0].Text;
@@ -860,13 +860,13 @@ namespace dalrotix
 			if (_noteSelected != null) //if there was a note previously selected choose that
 			{
 				listViewNotes.Items[this._noteIndexSelected].Selected = true;
-				button1.Enabled = true;
+				buttonNoteDelete.Enabled = true;
 			}
 			else //if nothing was selected, continue to grey it out, and de-enable delete..
 			{
 				this.menuItemDeleteNote.Enabled = false;
 				this.menuItemRenameNote.Enabled = false;
-				button1.Enabled = false;
+				buttonNoteDelete.Enabled = false;
 			}		
 		}
 
@@ -877,7 +877,7 @@ namespace dalrotix
 
 		private void menuItemDeleteNote_Click(object sender, System.EventArgs e)
 		{
-			this.button1_Click(this, new EventArgs());
+			this.buttonNoteDelete_Click(this, new EventArgs());
 		}
 
 		private void menuItemRenameNote_Click(object sender, System.EventArgs e)
@@ -916,7 +916,7 @@ namespace dalrotix
 		{
 			if(e.KeyCode == Keys.Delete)
 			{
-				button1_Click(this,new EventArgs());
+				buttonNoteDelete_Click(this,new EventArgs());
 			}
 			if(e.Control && e.KeyCode == Keys.A)
 			{
