@@ -731,11 +731,11 @@ namespace dalrotix
 			if (textBoxNote.Text != "")
 				buttonSave.Enabled = true;
 
-			// This counts characters. It reaches 4000 only when the text box hits its MaxLength of
-			// 4000.
+			// This counts characters, so it reaches the maximum only when the text box hits its
+			// MaxLength.
 			this._noteSize = textBoxNote.Text.Length;
 			labelStatus.Text = "Note Size: " + _noteSize + " Bytes.";
-			if(this._noteSize == 4000)
+			if(this._noteSize == textBoxNote.MaxLength)
 				labelStatus.Text +=" (Maximum)";
 		}
 
